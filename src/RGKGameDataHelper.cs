@@ -1,0 +1,258 @@
+using UnityEngine;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System;
+
+public static class RGKGameDataHelper
+{
+	/// <summary>
+	/// Declared but not consulted; WriteToFile and ReadFromFile always encrypt and decrypt.
+	/// </summary>
+	public const bool doEnc = true;
+
+    private static byte[] _salt = Encoding.ASCII.GetBytes("aslkdfnjLKJSAdlfjasnjIVB;gwejbgu");
+ 
+	/// <summary>
+	/// Concatenates lines without newlines, dropping lines that start with "//" and are longer than
+	/// two characters; a line of exactly "//" is kept.
+	/// </summary>
+	public static string ReadFromResourcesForSetup(string FileName)
+	{
+        string textPersInfo = string.Empty;
+        TextAsset textAsset = (TextAsset)Resources.Load (FileName) as TextAsset;
+        StringReader reader = null;
+        // textAsset being null throws here, so the null-reader warning below never triggers for a
+        // missing resource.
+        reader = new StringReader (textAsset.text);
+        if (reader == null)  {
+            Debug.LogWarning (FileName + ".txt not found in RESOURCES folder or its not readable!");  
+		} else {
+        string line;
+        while ((line = reader.ReadLine ()) != null) {
+            if(line.Length>2) {
+              if(!line.Substring(0,2).Equals("//")) {
+                textPersInfo += line;
+              }
+            } else {
+              textPersInfo += line;
+            }
+        }
+       }
+       reader.Close ();  
+       return textPersInfo;
+   }
+
+    public static string ReadHelpContents()
+    {
+        string filename = "helpfile";
+        string textPersInfo = string.Empty;
+        TextAsset textAsset = (TextAsset)Resources.Load(filename) as TextAsset;
+        StringReader reader = null;
+        reader = new StringReader(textAsset.text);
+        if (reader == null)
+        {
+            Debug.LogWarning(filename + ".html not found in RESOURCES folder or its not readable!");
+        }
+        else
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                if (line.Length > 2)
+                {
+                    if (!line.Substring(0, 2).Equals("//"))
+                    {
+                        textPersInfo += line;
+                    }
+                }
+                else
+                {
+                    textPersInfo += line;
+                }
+            }
+        }
+        reader.Close();
+        return textPersInfo;
+    }
+
+	/// <summary>
+	/// FileMode.Create truncates any existing file, so a failure during Enc leaves nothing written
+	/// but an exception thrown before the file is opened.
+	/// </summary>
+	public static void WriteToFile(string str, string filename) {
+		string path = pathForDocumentsFile(filename);
+		FileStream f = new FileStream (path, FileMode.Create, FileAccess.Write);;
+		StreamWriter w = new StreamWriter (f);
+
+		w.Write (Enc(str, "SimBrain"));
+
+		w.Close ();
+		f.Close ();
+	}
+
+	public static string ReadFromFile(string filename) {
+		string path = pathForDocumentsFile(filename);
+		if (File.Exists(path)) {
+
+			FileStream f = new FileStream (path, FileMode.Open, FileAccess.Read);;
+			StreamReader r = new StreamReader (f);
+
+		    string output = null;
+
+		    output = r.ReadToEnd();
+
+			r.Close ();
+			f.Close ();
+			// Dec throws on an empty file, and a tampered or truncated file fails Base64 or
+			// padding checks and throws rather than returning null.
+			return Dec(output, "SimBrain");
+		}
+		else {
+            Debug.Log(path+" NOT FOUND!..");
+            return null;
+		}
+	}
+
+	/// <summary>
+	/// macOS stores files in a Documents.rgk folder two levels above the app bundle's Contents; iOS
+	/// uses the parent of persistentDataPath; other platforms use the folder holding the data
+	/// folder.
+	/// </summary>
+	static string pathForDocumentsFile(string filename)
+	{
+        if (Application.platform == RuntimePlatform.OSXPlayer)
+        {
+            // Removing five characters strips "/Data" from dataPath before stepping up one more
+            // directory.
+            string oridinal =Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+            oridinal = oridinal.Substring(0, oridinal.LastIndexOf('/'));
+            return Path.Combine(Path.Combine(oridinal, "Documents.rgk"), filename);
+
+
+        } else
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+            string path = Application.persistentDataPath;
+            path = path.Substring(0, path.LastIndexOf('/'));
+            return Path.Combine(path, filename+".rgk");
+		}
+		else
+		{
+		    string oridinal =Application.dataPath;
+            oridinal = oridinal.Substring(0, oridinal.LastIndexOf('/'));
+            return Path.Combine(oridinal, filename+".rgk");
+		}
+
+	}
+
+    public static string Enc(string plainText, string sharedSecret)
+    {
+        if (string.IsNullOrEmpty(plainText))
+            throw new ArgumentNullException("plainText");
+        if (string.IsNullOrEmpty(sharedSecret))
+            throw new ArgumentNullException("sharedSecret");
+
+        string outStr = null;                       // Encrypted string to return
+        RijndaelManaged aesAlg = null;              // RijndaelManaged object used to encrypt the data.
+
+        try
+        {
+            // generate the key from the shared secret and the salt
+            Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(sharedSecret, _salt);
+
+            // Create a RijndaelManaged object
+            // with the specified key and IV.
+            aesAlg = new RijndaelManaged();
+            // Key and IV come from the same derived byte stream in sequence, so they are fixed per
+            // secret and salt; Dec must request them in the same order and sizes.
+            aesAlg.Key = key.GetBytes(aesAlg.KeySize / 8);
+            // Get the initialization vector from the RijndaelManaged algorithm
+            aesAlg.IV = key.GetBytes(aesAlg.BlockSize / 8);
+
+            // Create an encryptor to perform the stream transform.
+            var encryptor = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
+
+            // Create the streams used for encryption.
+            using (var msEncrypt = new MemoryStream())
+            {
+                using (var csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write))
+                using (var swEncrypt = new StreamWriter(csEncrypt))
+                {
+                    //Write all data to the stream.
+                    swEncrypt.Write(plainText);
+                }
+                // Read the memory stream only after the CryptoStream is disposed, since disposal
+                // flushes the final padded block.
+                outStr = Convert.ToBase64String(msEncrypt.ToArray());
+            }
+        }
+        finally
+        {
+            // Clear the RijndaelManaged object.
+            if (aesAlg != null)
+                aesAlg.Clear();
+        }
+
+        // Return the encrypted bytes as a Base64 string.
+        return outStr;
+    }
+
+    
+    /// <summary>
+    /// Must use the same secret, salt and key/IV order as Enc or padding validation fails with an
+    /// exception.
+    /// </summary>
+    public static string Dec(string cipherText, string sharedSecret)
+    {
+        if (string.IsNullOrEmpty(cipherText))
+            throw new ArgumentNullException("cipherText");
+        if (string.IsNullOrEmpty(sharedSecret))
+            throw new ArgumentNullException("sharedSecret");
+
+        // Declare the RijndaelManaged object
+        // used to decrypt the data.
+        RijndaelManaged aesAlg = null;
+
+        // Declare the string used to hold
+        // the decrypted text.
+        string plaintext = null;
+
+        try
+        {
+            // generate the key from the shared secret and the salt
+            Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(sharedSecret, _salt);
+
+            // Create a RijndaelManaged object
+            // with the specified key and IV.
+            aesAlg = new RijndaelManaged();
+            aesAlg.Key = key.GetBytes(aesAlg.KeySize / 8);
+            aesAlg.IV = key.GetBytes(aesAlg.BlockSize / 8);
+
+            // Create a decrytor to perform the stream transform.
+            var decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
+
+            // Create the streams used for decryption.
+            byte[] bytes = Convert.FromBase64String(cipherText);
+            using (var msDecrypt = new MemoryStream(bytes))
+            {
+                using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
+                using (StreamReader srDecrypt = new StreamReader(csDecrypt))
+                {
+                    // Read the decrypted bytes from the decrypting stream
+                    // and place them in a string.
+                    plaintext = srDecrypt.ReadToEnd();
+                }
+            }
+        }
+        finally
+        {
+            // Clear the RijndaelManaged object.
+            if (aesAlg != null)
+                aesAlg.Clear();
+        }
+
+        return plaintext;
+    }
+
+}
