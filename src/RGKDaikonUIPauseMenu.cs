@@ -1,12 +1,10 @@
 using UnityEngine;
 using System;
-using WelbeVel;
 using System.Collections.Generic;
-using CarsData;
-using WelbeVel.Serialization;
 using UnityEngine.UI;
 using RacingGameKit;
 using RacingGameKit.TouchDrive;
+using ZenmerexGames;
 
 /// -------------------------------------------------------------------------------------
 /// RGKDaiconUIPauseMenu.cs
@@ -452,6 +450,11 @@ public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
                             humanControl.enabled = true;
                         }
 
+                    }
+
+                    if (!string.IsNullOrEmpty(RaceData.PlayerCarColor))
+                    {
+                        ChangeCarColor(RacerDetail.RacerObject.transform, ConvertColor(RaceData.PlayerCarColor));
                     }
 
                     var playerData = RacerDetail.RacerObject.GetComponent<Racer_Register>();

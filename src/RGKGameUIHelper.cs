@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using RacingGameKit;
 using GameDataItems;
-using SimpleJSON;
 
 public class RGKGameUIHelper : RGKGameUISettingsBase
 {
@@ -390,6 +389,12 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
 
     private void SetupStore()
     {
+        if (AppStore.Purchase("noads"))
+        {
+            RGKGameData.AppSettings.NoAdsPurchased = true;
+            RGKGameData.SaveAppSettingsData();
+            ApplyAppSettings();
+        }
     }
 
     private void ApplyAppSettings()
@@ -1719,6 +1724,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         oCarShowCase.IsVisible = false;
         oCarPaint.Opacity = 0f;
         oCarPaint.IsVisible = true;
+        PopulateColorsForCar(RGKGameData.PlayerProgress.PlayerCar);
         PlayAnimation(oCarPaint, "Show", true);
 
 
@@ -1744,10 +1750,12 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
 
     public void OnSelectedPaintChaned(object sender, int value)
     {
+        ChangeCarColor(ConvertColor(RGKGameData.Cars[RGKGameData.PlayerProgress.PlayerCar].CarColors[value].Color));
     }
 
     public void ChangeCarColor(Color ShaderColor)
     {
+        ChangeCarColor(showcaseCar.transform, ShaderColor);
     }
 
     private void ChangeCarColor(Transform Root, Color ShaderColor)
@@ -1763,7 +1771,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                 {
                     // Only materials whose shader name contains the vehicle body shader get the
                     // paint color.
-                    if (oMaterial.shader.name.Contains("SimBrain/Vehicle/Vehicle Body"))
+                    if (oMaterial.shader.name.Contains("RalmeNex/Vehicle/Vehicle Body"))
                     {                        
                         oMaterial.SetColor("_Color", ShaderColor);
                     }

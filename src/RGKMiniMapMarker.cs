@@ -47,3 +47,10 @@ public class RGKMiniMapMarker : MonoBehaviour
         }
     }
 }
+
+public enum RGKMiniMapMarkerType
+{
+    None,
+    Player,
+    Rival
+}

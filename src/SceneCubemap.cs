@@ -53,6 +53,8 @@ public class SceneCubemap : MonoBehaviour
     {
 		if(GameCamera!=null)
 		{
+			oSkyCache = GameCamera.GetComponent<Skybox>();
+			oSkyCache.material.SetTexture("_Tex", CubeMap);
 		}
     }
 }

@@ -199,6 +199,12 @@ namespace GameDataItems {
         }
     }
 
+    public enum eNextStatusEnum {
+        NotAsked,
+        Later,
+        Never
+    }
+
     [System.Serializable]
     public class AppSettingsData {
         public string LastPlayDate { get; set; }

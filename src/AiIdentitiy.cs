@@ -1,0 +1,10 @@
+using UnityEngine;
+using GameDataItems;
+
+/// <summary>
+/// The driver data of an AI car.
+/// </summary>
+public class AiIdentitiy : MonoBehaviour
+{
+    public AiData AiData;
+}

@@ -1,0 +1,14 @@
+// Stand-in for Daikon Forge GUI (a GUI library that can't be had here): the members the game calls.
+// Rendering and layout are not rebuilt.
+using UnityEngine;
+
+public class dfRichTextLabel : dfControl
+{
+    [SerializeField] private string m_text = "";
+
+    public string Text
+    {
+        get { return m_text; }
+        set { m_text = value; }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Daikon Forge GUI (a GUI library that can't be had here): the members the game calls.
+// Rendering and layout are not rebuilt.
+using UnityEngine;
+
+public class dfSprite : dfControl
+{
+    [SerializeField] private string m_spriteName = "";
+
+    public string SpriteName
+    {
+        get { return m_spriteName; }
+        set { m_spriteName = value; }
+    }
+}
