@@ -256,6 +256,14 @@ public static class Commands
             parts.Add("[" + string.Join(", ", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name)) + "]");
             if (!go.activeSelf) parts.Add("inactive");
         }
+        foreach (MeshRenderer renderer in go.GetComponents<MeshRenderer>())
+        {
+            foreach (Material material in renderer.materials)
+            {
+                Texture cube = material.GetTexture("_Cube");
+                parts.Add("{" + material.shader.name + " color=" + material.color + " damage=" + material.GetFloat("_DamagePower").ToString(CultureInfo.InvariantCulture) + (cube == null ? "" : " cubemap=" + cube.name) + "}");
+            }
+        }
         TouchSlidePanel slide = go.GetComponent<TouchSlidePanel>();
         if (slide != null) parts.Add("active=" + slide.activeItem);
         if (go.transform.localPosition != Vector3.zero) parts.Add("pos=" + go.transform.localPosition);

@@ -73,6 +73,10 @@ public static class MainMenuScene
         Control<dfRichTextLabel>("txtHelpContents", ui.m_PanelHelpBox);
         Button("btnHelpClose", ui.m_PanelHelpBox, "Close");
         ui.m_PanelProfile = Panel("pnlProfile", root.transform);
+        foreach (string property in new[] { "PlayerMoneyFormatted", "PlayerLevelFormatted", "PlayerXp", "PlayerCar" })
+        {
+            PropertyBinding.Bind(Label("lbl" + property, ui.m_PanelProfile), ui, property);
+        }
         ui.m_panelBackground = Sprite("sprBackground", root.transform, "menu_background");
         ui.m_PanelAfterRace = Panel("pnlAfterRace", root.transform, false);
 

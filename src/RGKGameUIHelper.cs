@@ -1820,6 +1820,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         // long cost.
         carRepairStep = (selectedPayerCarPurchaseData.CarDamage / (playerCarDataRepairCost / 50));
         m_moneyOnButton = playerCarDataRepairCost;
+        RGKGameData.PlayerProgress.PlayerMoney -= playerCarDataRepairCost;
         RepairWithAnimation(playerCarDataRepairCost);
     }
     #endregion
