@@ -150,6 +150,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
   {
 
     RaceData = RGKGameData.RuningRaceInfo;
+    loadValuesFromData();
 
     //Set main variables
 
@@ -1069,8 +1070,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
 
     if (m_moneyAddAnimation)
     {
-      // The label is written before the increment. The last value shown is therefore the highest
-      // step not above the target, and the snap below never updates the label itself.
+      // The label is written before the increment; the snap below shows the exact total.
       if (PlayerMoney <= (initialMoney + m_moneyAmount))
       {
         intTimer_Money -= Time.deltaTime;
@@ -1087,9 +1087,10 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       else
       {
         // Snaps money to the exact final value once the counter overshoots, because it climbs in
-        // steps of 250. The start value 1000 plus a reward of 600 shows 1000, 1250, 1500 and 1750,
+        // steps of 250. The start value 1000 plus a reward of 600 shows 1000, 1250 and 1500,
         // then settles on 1600.
         PlayerMoney = (initialMoney + m_moneyAmount);
+        lblMoneyFinal.Text = string.Format("FT${0:n0}", PlayerMoney);
         m_moneyAddAnimation = false;
         m_moneyAddAnimationComplete = true;
       }
@@ -1115,6 +1116,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
         // increments usually overshoot. The start value 5000 plus a reward of 120 counts to 5150,
         // then settles on 5120.
         PlayerXp = (initialXP + System.Convert.ToInt16(m_xpAmount));
+        lblXpFinal.Text = PlayerXp.ToString();
         m_xpAddAnimation = false;
         m_xpAddAnimationComplete = true;
       }

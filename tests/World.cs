@@ -45,6 +45,39 @@ public sealed class World : IDisposable
         return Commands.Find("_GameUI").GetComponent<RGKGameUIHelper>();
     }
 
+    /// <summary>A first run up to owning the first car, its messages answered.</summary>
+    public RGKGameUIHelper FirstCar()
+    {
+        RGKGameUIHelper ui = Menu();
+        Run("call _GameUI btnMessageBoxOkClick btnOk",
+            "call _GameUI btnPurchaseCarClick btnPurchase",
+            "call _GameUI btnMessageBoxYesClick btnYes",
+            "frame 45",
+            "call _GameUI btnMessageBoxOkClick btnOk",
+            "frame 1");
+        return ui;
+    }
+
+    /// <summary>
+    /// From the menu: a series' list (e.g. PolutateAmateurChampionship), a race button (e.g.
+    /// 1-EventPanel-2-1/btnRaceButtton1), Race, then frames of the race scene (the countdown takes 31).
+    /// </summary>
+    public RGKDaikonUIPauseMenu Race(string listMethod, string raceButton, int frames = 35)
+    {
+        Run("call _GameUI " + listMethod,
+            "call _GameUI btnRaceSelected " + raceButton,
+            "call _GameUI StartRace",
+            "frame 1");
+        Assert.Equal(RaceScene.Name, EngineHost.CurrentScene);
+        Frames(frames);
+        return Commands.Find("_GameUI").GetComponent<RGKDaikonUIPauseMenu>();
+    }
+
+    public static RacingGameKit.Race_Manager RaceManager
+    {
+        get { return Commands.Find("_RaceManager").GetComponent<RacingGameKit.Race_Manager>(); }
+    }
+
     public void Frames(int count)
     {
         for (int i = 0; i < count; i++)

@@ -40,7 +40,12 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
+            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", Tidy(x), Tidy(y), Tidy(z));
+        }
+
+        private static float Tidy(float value)
+        {
+            return Math.Abs(value) < 0.005f ? 0f : value;
         }
     }
 
