@@ -12,35 +12,29 @@ public class RGKDaikonUIGridResults : MonoBehaviour
 
     public void PopulateGrid()
     {
-        dfControl grid = GetComponent<dfControl>();
-        if (grid == null || RowTemplate == null || Items == null)
-        {
-            return;
-        }
-
-        grid.SuspendLayout();
         for (int i = 0; i < Items.Count; i++)
         {
             GridDataTemplateResults item = Items[i];
-            dfPanel row = (dfPanel)Instantiate(RowTemplate);
-            row.gameObject.name = "Row" + item.Pos;
-            row.IsVisible = true;
-            row.zindex = i;
-            grid.AddControl(row);
-
-            SetLabel(row, "lblPos", item.Pos.ToString());
-            SetLabel(row, "lblName", item.Name);
-            SetLabel(row, "lblDataField", item.DataField);
+            AddRow(GetComponent<dfControl>(), RowTemplate, i, item.Pos, "lblName", item.Name, "lblDataField", item.DataField);
         }
-        grid.ResumeLayout();
     }
 
-    private static void SetLabel(dfControl row, string labelName, string text)
+    /// <summary>
+    /// Adds a copy of the template under the grid as row number Pos, filling lblPos and the
+    /// other labels given as name, text pairs.
+    /// </summary>
+    internal static dfPanel AddRow(dfControl Grid, dfPanel Template, int Index, int Pos, params string[] Labels)
     {
-        dfLabel label = row.Find(labelName) as dfLabel;
-        if (label != null)
+        dfPanel row = (dfPanel)Instantiate(Template);
+        row.name = "Row" + Pos;
+        row.IsVisible = true;
+        row.zindex = Index;
+        Grid.AddControl(row);
+        ((dfLabel)row.Find("lblPos")).Text = Pos.ToString();
+        for (int i = 0; i < Labels.Length; i += 2)
         {
-            label.Text = text;
+            ((dfLabel)row.Find(Labels[i])).Text = Labels[i + 1];
         }
+        return row;
     }
 }
