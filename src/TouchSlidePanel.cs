@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -16,39 +17,24 @@ public class TouchSlidePanel : MonoBehaviour
 
     private List<dfControl> m_controls = new List<dfControl>();
 
+    /// <summary>The slides in zindex order, as of the last UpdateControls or updateSlides.</summary>
     public List<dfControl> Controls
     {
-        get
-        {
-            if (m_controls == null)
-            {
-                m_controls = new List<dfControl>();
-            }
-            return m_controls;
-        }
+        get { return m_controls; }
     }
 
     public void UpdateControls()
     {
-        dfPanel panel = GetComponent<dfPanel>();
-        if (panel == null)
-        {
-            m_controls = new List<dfControl>();
-            return;
-        }
-        m_controls = panel.Controls.OrderBy(c => c.zindex).ToList();
+        m_controls = GetComponent<dfPanel>().Controls.OrderBy(c => c.zindex).ToList();
     }
 
     public void updateSlides()
     {
         UpdateControls();
-        activeItem = ClampIndex(activeItem);
-
-        dfPanel panel = GetComponent<dfPanel>();
-        float width = panel != null ? panel.Width : 0f;
+        activeItem = Math.Max(0, Math.Min(activeItem, m_controls.Count - 1));
         for (int i = 0; i < m_controls.Count; i++)
         {
-            m_controls[i].transform.localPosition = new Vector3((i - activeItem) * width, 0f, 0f);
+            m_controls[i].transform.localPosition = new Vector3((i - activeItem) * GetComponent<dfPanel>().Width, 0f, 0f);
         }
     }
 
@@ -70,16 +56,6 @@ public class TouchSlidePanel : MonoBehaviour
     {
         activeItem = index;
         updateSlides();
-    }
-
-    private int ClampIndex(int index)
-    {
-        int count = Controls.Count;
-        if (count == 0 || index < 0)
-        {
-            return 0;
-        }
-        return index > count - 1 ? count - 1 : index;
     }
 
     private void RaiseSelectedIndexChanged()
