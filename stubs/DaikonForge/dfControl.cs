@@ -75,19 +75,11 @@ public class dfControl : MonoBehaviour
 
     public void AddControl(dfControl child)
     {
-        if (child == null)
-        {
-            return;
-        }
         child.transform.parent = transform;
     }
 
     public void RemoveControl(dfControl child)
     {
-        if (child == null)
-        {
-            return;
-        }
         if (child.transform.parent == transform)
         {
             child.transform.parent = null;
