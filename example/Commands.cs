@@ -24,7 +24,8 @@ public static class Commands
     /// <summary>Runs one command line; false once the host should stop.</summary>
     public static bool Execute(string line, TextWriter output)
     {
-        List<string> words = Split(line);
+        int comment = line.IndexOf(" #", StringComparison.Ordinal);
+        List<string> words = Split(comment < 0 ? line : line.Substring(0, comment));
         if (words.Count == 0 || words[0].StartsWith("#"))
         {
             return true;
