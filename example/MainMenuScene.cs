@@ -80,17 +80,17 @@ public static class MainMenuScene
         ui.m_panelBackground = Sprite("sprBackground", root.transform, "menu_background");
         ui.m_PanelAfterRace = Panel("pnlAfterRace", root.transform, false);
 
-        ui.EventTemplate1Race = EventTemplate(templates, 1);
-        ui.EventTemplate2Races = EventTemplate(templates, 2);
-        ui.EventTemplate3Races = EventTemplate(templates, 3);
+        ui.EventTemplate1Race = EventTemplate(templates, 1, "EventTemplate");
+        ui.EventTemplate2Races = EventTemplate(templates, 2, "EventTemplate");
+        ui.EventTemplate3Races = EventTemplate(templates, 3, "EventTemplate");
 
         GameObject lobby = Node("EventLobby");
         RGKGameEventList lobbyList = lobby.AddComponent<RGKGameEventList>();
         lobbyList.enabled = false;
         lobbyList.EventListPanel = Panel("pnlLobby", lobby.transform);
-        lobbyList.EventTemplate1Race = ui.EventTemplate1Race;
-        lobbyList.EventTemplate2Races = ui.EventTemplate2Races;
-        lobbyList.EventTemplate3Races = ui.EventTemplate3Races;
+        lobbyList.EventTemplate1Race = EventTemplate(templates, 1, "LobbyTemplate");
+        lobbyList.EventTemplate2Races = EventTemplate(templates, 2, "LobbyTemplate");
+        lobbyList.EventTemplate3Races = EventTemplate(templates, 3, "LobbyTemplate");
     }
 
     private static void SeriesPanel(dfPanel levelSelect, string name, string shortName)
@@ -161,10 +161,13 @@ public static class MainMenuScene
         }
     }
 
-    /// <summary>A track's panel for its races: titles, the unlock message, and one button a race.</summary>
-    private static dfPanel EventTemplate(GameObject templates, int races)
+    /// <summary>
+    /// A track's panel for its races: titles, the unlock message, and one button a race. The
+    /// menu's race buttons start hidden (the menu shows the open ones), the lobby's are shown.
+    /// </summary>
+    private static dfPanel EventTemplate(GameObject templates, int races, string name)
     {
-        dfPanel template = Panel("EventTemplate" + races, templates.transform, false);
+        dfPanel template = Panel(name + races, templates.transform, false);
         Label("lblTitle", template);
         Label("lblExpl", template);
         dfPanel unlock = Panel("pnlUnlockMessage", template, false);
@@ -172,7 +175,7 @@ public static class MainMenuScene
         Label("lblBonus", unlock, "Unlock bonus %s");
         for (int i = 1; i <= races; i++)
         {
-            dfPanel button = Panel("btnRaceButtton" + i, template, false);
+            dfPanel button = Panel("btnRaceButtton" + i, template, name == "LobbyTemplate");
             Button("imgRaceButton", button);
             Label("lblRaceType", button);
             Label("lblTrackName", button);

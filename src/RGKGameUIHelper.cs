@@ -510,6 +510,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             if (m_PlayerLevel < NewLevel)
             {
                 RGKGameData.PlayerProgress.PlayerLevel = NewLevel;
+                m_PlayerLevel = NewLevel;
                 RGKGameData.SaveProgressData();
                 MessagesData msg = GetMessage(eSystemMessages.LevelUp);
                 // The level number replaces the "%s" placeholder in the message text when
