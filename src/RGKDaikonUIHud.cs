@@ -619,7 +619,8 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
         if (damageFx != null)
         {
           // Health is read as 0–100 and turned into a 0–1 damage amount. Health 70 gives 0.3.
-          // Damage builds up across races and is capped at 1.
+          // The race started from the saved damage, so the health holds it and damage builds up
+          // across races; it is capped at 1.
           float dmg = ((100 - damageFx.Health.VehicleHealth) / 100); //reverse amount of health for damage value carrier
           foreach (PlayerPurchasedCarData playerCar in RGKGameData.PlayerProgress.PlayerPurchasedCars)
           {
@@ -627,7 +628,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
             // car.
             if (playerCar.CarID == RGKGameData.Cars[RGKGameData.PlayerProgress.PlayerCar].ID)
             {
-              playerCar.CarDamage += dmg;
+              playerCar.CarDamage = dmg;
               if (playerCar.CarDamage >= 1)
               {
                 playerCar.CarDamage = 1; //Max value
