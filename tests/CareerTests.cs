@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using RacingGameKit;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>
 /// Issue 4: career (job 4), race choice (job 5), options and system (job 6) and the menu scene's
@@ -14,17 +15,6 @@ using Xunit;
 /// </summary>
 public class CareerTests
 {
-    private static string Text(string path)
-    {
-        dfControl control = World.Control<dfControl>(path);
-        return control is dfButton ? ((dfButton)control).Text : ((dfLabel)control).Text;
-    }
-
-    private static bool Visible(string path)
-    {
-        return World.Control<dfControl>(path).IsVisible;
-    }
-
     private static string[] Children(string path)
     {
         return World.Control<dfControl>(path).Controls.Select(c => c.name).ToArray();

@@ -3,21 +3,11 @@ using GameDataItems;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>Issue 3: the main menu's start and messages (job 2) and the garage (job 3).</summary>
 public class MenuTests
 {
-    private static string Text(string path)
-    {
-        dfControl control = World.Control<dfControl>(path);
-        return control is dfButton ? ((dfButton)control).Text : ((dfLabel)control).Text;
-    }
-
-    private static bool Visible(string path)
-    {
-        return World.Control<dfControl>(path).IsVisible;
-    }
-
     private static PlayerProgressData SavedProgress()
     {
         return JsonConvert.DeserializeObject<PlayerProgressData>(RGKGameDataHelper.ReadFromFile("ProgressData"));

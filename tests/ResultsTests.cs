@@ -5,6 +5,7 @@ using GameDataItems;
 using RacingGameKit;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>
 /// Issue 6: the race HUD (job 9) and the results (job 10), from a race chosen in the menu.
@@ -25,11 +26,6 @@ public class ResultsTests
     private static Racer_Detail Player
     {
         get { return World.RaceManager.RegisteredRacers.Single(r => r.IsPlayer); }
-    }
-
-    private static string Text(string label)
-    {
-        return World.Control<dfLabel>(label).Text;
     }
 
     private static int PlayCount(string control, string tween)

@@ -99,6 +99,18 @@ public sealed class World : IDisposable
         return output.ToString();
     }
 
+    /// <summary>The text of a label or button.</summary>
+    public static string Text(string path)
+    {
+        dfControl control = Control<dfControl>(path);
+        return control is dfButton ? ((dfButton)control).Text : ((dfLabel)control).Text;
+    }
+
+    public static bool Visible(string path)
+    {
+        return Control<dfControl>(path).IsVisible;
+    }
+
     public static T Control<T>(string path) where T : dfControl
     {
         return Commands.Find(path).GetComponent<T>();
