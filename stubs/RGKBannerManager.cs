@@ -19,12 +19,6 @@ public class RGKBannerManager
     public bool IsReady { get; private set; }
     public bool BannerShowing { get; private set; }
     public bool InterstitialShowing { get; private set; }
-    public int InterstitialsShown { get; private set; }
-
-    public bool BannersHidden
-    {
-        get { return !BannerShowing && !InterstitialShowing; }
-    }
 
     public bool EnableBanners
     {
@@ -62,6 +56,5 @@ public class RGKBannerManager
     {
         if (!m_EnableIntBanners || !IsReady) return;
         InterstitialShowing = true;
-        InterstitialsShown++;
     }
 }

@@ -128,7 +128,7 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
-    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0, FreezePosition = 14 }
 
     public class Rigidbody : Component
     {
