@@ -89,7 +89,7 @@ namespace UnityEngine
             QualitySettings.s_Level = 0;
         }
 
-        /// <summary>Destroys the current scene and builds the named one, then wakes its objects.</summary>
+        /// <summary>Destroys the current scene (its objects now compare equal to null) and builds the named one, then wakes its objects.</summary>
         public static void LoadScene(string name)
         {
             Action build;
@@ -98,6 +98,11 @@ namespace UnityEngine
                 ScenesMissing.Add(name);
                 Debug.LogWarning("Scene '" + name + "' is not built by this host");
                 return;
+            }
+            foreach (GameObject old in s_SceneObjects)
+            {
+                old.m_Destroyed = true;
+                foreach (Component c in old.m_Components) c.m_Destroyed = true;
             }
             s_SceneObjects.Clear();
             s_Invokes.Clear();
