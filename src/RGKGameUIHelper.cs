@@ -2361,9 +2361,16 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
     public void StartRace()
     {
 
-        // The chosen car and color are copied into the running race info just before loading.
+        // The chosen car and its own saved color are copied into the running race info just before loading.
         RGKGameData.RuningRaceInfo.PlayerCar = RGKGameData.PlayerProgress.PlayerCar;
-        RGKGameData.RuningRaceInfo.PlayerCarColor = RGKGameData.PlayerProgress.PlayerCarColor;
+        RGKGameData.RuningRaceInfo.PlayerCarColor = "";
+        foreach (PlayerPurchasedCarData purchasedData in RGKGameData.PlayerProgress.PlayerPurchasedCars)
+        {
+            if (purchasedData.CarID == RGKGameData.Cars[RGKGameData.PlayerProgress.PlayerCar].ID)
+            {
+                RGKGameData.RuningRaceInfo.PlayerCarColor = purchasedData.CarColor;
+            }
+        }
         ZenmerexGames.Singleton<LoadingScreen>.instance.Load(m_LevelGoingToLoad);
     }
 

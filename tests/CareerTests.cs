@@ -250,7 +250,7 @@ public class CareerTests
             world.Run("call _GameUI btnRaceSelected 1-EventPanel-2-1/btnRaceButtton1", "frame 2");
             Assert.False(Visible("pnlMessageBox"));
 
-            RGKGameData.PlayerProgress.PlayerCarColor = "20,20,20";
+            RGKGameData.PlayerProgress.PlayerPurchasedCars[0].CarColor = "20,20,20";
             world.Run("call _GameUI StartRace");
             Assert.Equal(MainMenuScene.Name, EngineHost.CurrentScene);
             Assert.Equal(0, info.PlayerCar);

@@ -90,6 +90,29 @@ public class RaceTests
     }
 
     [Fact]
+    public void EachCarRacesInItsOwnPaintAndANeverPaintedCarUnpainted()
+    {
+        using (World world = new World())
+        {
+            world.FirstCar();
+            RGKGameData.PlayerProgress.PlayerMoney = 100000;
+            world.Run("call _GameUI OnNexCarButtonClicked btnNextCar",
+                "call _GameUI btnPurchaseCarClick btnPurchase",
+                "call _GameUI btnMessageBoxYesClick btnYes",
+                "frame 45",
+                "call _GameUI OnShowPainOptionClick btnPaint",
+                "call pnlTouchSlide-Colors MoveRight",
+                "call _GameUI ApplyPaintToCar btnApplyPaint");
+            Assert.Equal("180,180,190", RGKGameData.PlayerProgress.PlayerPurchasedCars[1].CarColor);
+
+            // Cardiff allows only the Falco, which was never painted.
+            world.Race("PolutateAmateurEvents", "1-EventPanel-1-3/btnRaceButtton1", frames: 1);
+            Racer_Detail player = World.RaceManager.RegisteredRacers.Single(r => r.IsPlayer);
+            Assert.Equal(Color.white, Body(player.RacerObject).GetColor("_Color"));
+        }
+    }
+
+    [Fact]
     public void SpeedTrapRacesTurnCheckpointsIntoTrapsAndShowTheirAdsExceptForTheHighestSpeed()
     {
         var races = new[]

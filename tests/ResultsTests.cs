@@ -17,6 +17,7 @@ public class ResultsTests
     private const string SprintRace = "1-EventPanel-2-1/btnRaceButtton2";
     private const string TimeTrialRace = "1-EventPanel-1-3/btnRaceButtton1";
     private const string TimeKnockoutRace = "1-EventPanel-3-4/btnRaceButtton1";
+    private const string LapKnockoutRace = "1-EventPanel-3-7/btnRaceButtton2";
 
     private static RGKDaikonUIHud Hud
     {
@@ -209,6 +210,70 @@ public class ResultsTests
             world.Frames(1);
             Assert.Equal("You've Been Kicked!", Text("lblKicked"));
             Assert.Equal(2, PlayCount("pnlKicked", "Show"));
+            Assert.True(World.Control<dfPanel>("pnl-Results").IsVisible);
+            Assert.Equal("6th Place!", Text("pnl-Results/lblStanding"));
+        }
+    }
+
+    [Fact]
+    public void LapKnockoutKicksTheLastRacerEachLapTheLeaderCompletesAndAKickedPlayerGetsTheResults()
+    {
+        using (World world = new World())
+        {
+            world.FirstCar();
+            world.Race("PolutateProChampionship", LapKnockoutRace);
+            Race_Manager manager = World.RaceManager;
+            Racer_Detail leader = manager.RegisteredRacers[0];
+            leader.RacerStanding = 7;
+            Player.RacerStanding = 1;
+            Player.RacerLap = 2;
+            world.Frames(1);
+            Assert.Equal(leader.RacerName + " Kicked!", Text("lblKicked"));
+            Assert.Equal(new[] { "1/6", "1" }, new[] { Text("pnlHud/lblPos"), PlayCount("pnlKicked", "Show").ToString() });
+            float kickedTime = leader.RacerTotalTime;
+            world.Frames(5);
+            Assert.Equal(kickedTime, leader.RacerTotalTime);
+            Assert.False(World.Control<dfPanel>("pnl-Results").IsVisible);
+
+            for (int i = 1; i <= 5; i++)
+            {
+                manager.RegisteredRacers[i].RacerStanding = i;
+            }
+            Player.RacerStanding = 6;
+            manager.RegisteredRacers[1].RacerLap = 3;
+            world.Frames(1);
+            Assert.Equal(new[] { "You've Been Kicked!", "6th Place!" }, new[] { Text("lblKicked"), Text("pnl-Results/lblStanding") });
+            Assert.True(World.Control<dfPanel>("pnl-Results").IsVisible);
+            Assert.Equal(5, manager.RacerCountActive);
+        }
+    }
+
+    [Fact]
+    public void RacersTimesRunWithTheRaceClockAndStopAtTheirFinish()
+    {
+        using (World world = new World())
+        {
+            world.FirstCar();
+            world.Race(Championship, CircuitRace, frames: 40);
+            Race_Manager manager = World.RaceManager;
+            Assert.True(manager.TimeTotal > 0);
+            Assert.All(manager.RegisteredRacers, r => Assert.Equal(manager.TimeTotal, r.RacerTotalTime));
+
+            Racer_Detail winner = manager.RegisteredRacers[0];
+            winner.RacerLap = 3;
+            float winnerTime = manager.TimeTotal;
+            world.Frames(20);
+            Assert.Equal(winnerTime, winner.RacerTotalTime);
+
+            float finishTime = manager.TimeTotal;
+            Player.RacerStanding = 2;
+            manager.RegisteredRacers[1].RacerStanding = 4;
+            Player.RacerLap = 3;
+            world.Frames(1);
+            Assert.Equal(finishTime, Player.RacerTotalTime);
+            string shown = Hud.FormatTime(finishTime, true, 2);
+            Assert.Equal(shown, Text("pnl-Results/lblTime"));
+            Assert.Equal(shown, ((dfLabel)World.Control<dfScrollPanel>("pnlGrid").Controls[1].Find("lblDataField")).Text);
         }
     }
 
@@ -222,6 +287,7 @@ public class ResultsTests
             world.Race(Championship, CircuitRace);
             world.Run("set Car1Player(Clone) DamageFX.Health.VehicleHealth 70",
                 "set _RaceManager Race_Manager.RegisteredRacers[0].RacerTotalTime 90.25",
+                "set _RaceManager Race_Manager.RegisteredRacers[0].RacerLap 3",
                 "set _RaceManager Race_Manager.RegisteredRacers[1].RacerStanding 4",
                 "set _RaceManager Race_Manager.RegisteredRacers[3].RacerStanding 2",
                 "set _RaceManager Race_Manager.RegisteredRacers[3].RacerTotalTime 95.5",

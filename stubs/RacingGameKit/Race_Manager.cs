@@ -1,7 +1,8 @@
 // Stand-in for the racing kit's race manager (RacingGameKit): the kit can't be had here.
-// Spawns and registers the racers, counts down, keeps the race time, runs the time-knockout
-// kicks and reports the player's finish. Driving, AI, lap counting and standings are not
-// rebuilt: those are plain values on each Racer_Detail that whoever drives sets.
+// Spawns and registers the racers, counts down, keeps the race time and each racer's total time
+// (it runs until the racer finishes or is kicked), runs the time- and lap-knockout kicks and
+// reports the player's finish or kick. Driving, AI, lap counting and standings are not rebuilt:
+// those are plain values on each Racer_Detail that whoever drives sets.
 using System.Collections.Generic;
 using UnityEngine;
 using RacingGameKit.Interfaces;
@@ -63,6 +64,7 @@ namespace RacingGameKit
 
         private int m_CountdownLeft;
         private float m_CountdownTime;
+        private int m_LeaderLapKicked;
 
         void Start()
         {
@@ -143,8 +145,11 @@ namespace RacingGameKit
             if (!IsRaceStarted || IsRaceFinished) return;
 
             TimeTotal += dt;
+            foreach (Racer_Detail racer in RegisteredRacers)
+                if (!racer.IsKicked && racer.RacerLap <= RaceLaps) racer.RacerTotalTime += dt;
 
             if (RaceType == RaceTypeEnum.TimeKnockout) UpdateKnockout(dt);
+            if (RaceType == RaceTypeEnum.LapKnockout) UpdateLapKnockout();
 
             CheckPlayerFinish();
         }
@@ -161,6 +166,26 @@ namespace RacingGameKit
             TimeToNextKO = TimeKOEach;
             isKOCountdownFinished = false;
             isKickingFinished = false;
+            m_LeaderLapKicked = LeaderLap();
+        }
+
+        // Each lap the leader completes kicks the last active racer.
+        private void UpdateLapKnockout()
+        {
+            while (!isKickingFinished && LeaderLap() > m_LeaderLapKicked)
+            {
+                m_LeaderLapKicked++;
+                KickLastRacer();
+                if (CountActive() <= 1) FinishKicking();
+            }
+        }
+
+        private int LeaderLap()
+        {
+            int lap = 0;
+            foreach (Racer_Detail racer in RegisteredRacers)
+                if (!racer.IsKicked && racer.RacerLap > lap) lap = racer.RacerLap;
+            return lap;
         }
 
         private void UpdateKnockout(float dt)
@@ -227,7 +252,7 @@ namespace RacingGameKit
             foreach (Racer_Detail racer in RegisteredRacers)
             {
                 if (!racer.IsPlayer) continue;
-                if (racer.RacerLap > RaceLaps)
+                if (racer.RacerLap > RaceLaps || racer.IsKicked)
                 {
                     IsRaceFinished = true;
                     IRGKUI ui = RaceUI();

@@ -1,6 +1,6 @@
 // Stand-in for the racing kit's racer record (RacingGameKit): the kit can't be had here.
-// Plain values: laps, standings, times and speeds are set by whoever drives (the host, a test);
-// the kit's lap counting and position tracking are not rebuilt.
+// Plain values: laps, standings and speeds are set by whoever drives (the host, a test), and the
+// total time runs in Race_Manager; the kit's lap counting and position tracking are not rebuilt.
 using UnityEngine;
 
 namespace RacingGameKit
