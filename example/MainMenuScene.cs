@@ -58,6 +58,8 @@ public static class MainMenuScene
 
         BuildCarPanel(ui, root, templates);
         BuildOptions(ui, root);
+        ClickHidesAndShows(ui.m_Panel1Starting.Find("btnStart"), ui.m_Panel1Starting, ui.m_Panel2LevelSelect);
+        ClickHidesAndShows(ui.m_Panel2LevelSelect.Find("btnOptions"), ui.m_Panel2LevelSelect, ui.m_Panel5Options);
 
         ui.m_panelLevelLoading = Panel("pnlLevelLoading", root.transform, false);
         ui.LevelLoadProgress = Control<dfProgressBar>("pbLevelLoading", ui.m_panelLevelLoading);
@@ -75,7 +77,7 @@ public static class MainMenuScene
         ui.m_PanelProfile = Panel("pnlProfile", root.transform);
         foreach (string property in new[] { "PlayerMoneyFormatted", "PlayerLevelFormatted", "PlayerXp", "PlayerCar" })
         {
-            PropertyBinding.Bind(Label("lbl" + property, ui.m_PanelProfile), ui, property);
+            PropertyBinding.Bind(Label("lbl" + property, ui.m_PanelProfile), "Text", ui, property);
         }
         ui.m_panelBackground = Sprite("sprBackground", root.transform, "menu_background");
         ui.m_PanelAfterRace = Panel("pnlAfterRace", root.transform, false);
@@ -145,20 +147,12 @@ public static class MainMenuScene
     private static void BuildOptions(RGKGameUIHelper ui, GameObject root)
     {
         dfPanel options = ui.m_Panel5Options = ShowHide(Panel("pnlOptions", root.transform, false));
-        dfPanel controls = Panel("touchSlide-Controls", options);
-        controls.gameObject.AddComponent<TouchSlidePanel>();
-        for (int i = 0; i < 8; i++)
-        {
-            Sprite("Control" + i, controls, "controls_" + i).zindex = i;
-        }
-        foreach (string slider in new[] { "sliderMusicVolume", "sliderFXVolume", "sliderControlSense", "sliderQuality" })
-        {
-            Control<dfProgressBar>(slider, options);
-        }
+        SettingsControls(options, ui, ui.SensitivitySliderChanged);
         foreach (string button in new[] { "btnUpdateName", "btnNoAds", "btnResetProfile", "btnResetGameData", "btnMoreGames", "btnQuit", "btnSaveOptions" })
         {
             Button(button, options);
         }
+        ClickHidesAndShows(options.Find("btnSaveOptions"), options, ui.m_Panel2LevelSelect);
     }
 
     /// <summary>

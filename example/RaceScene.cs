@@ -46,7 +46,7 @@ public static class RaceScene
         pause.EnviromentAudioSources = new[] { ambient };
         pause.PostRacePlayerCarLocation = GameObject.Find("PostRaceCarLocation");
 
-        pause.dfPanelPause = hud.pnlPausePanel = Panel("pnlPause", root.transform, false);
+        pause.dfPanelPause = hud.pnlPausePanel = ShowHide(Panel("pnlPause", root.transform, false));
         dfPanel states = Panel("pnlStates", pause.dfPanelPause);
         foreach (string label in new[] { "lblLap", "lblPos", "lblSpeedPause", "lblTime" })
         {
@@ -56,17 +56,21 @@ public static class RaceScene
         {
             Button(button, pause.dfPanelPause);
         }
-        pause.dfPanelSettings = Panel("pnlSettings", root.transform, false);
-        dfPanel controls = Panel("touchSlide-Controls", pause.dfPanelSettings);
-        controls.gameObject.AddComponent<TouchSlidePanel>();
-        for (int i = 0; i < 8; i++)
+        foreach (string property in new[] { "RunningRaceLocation", "RunningRaceType", "RunningRaceGoal", "RunningRaceSeries" })
         {
-            Sprite("Control" + i, controls, "controls_" + i).zindex = i;
+            PropertyBinding.Bind(Label("lbl" + property, pause.dfPanelPause), "Text", pause, property);
         }
-        foreach (string slider in new[] { "sliderMusicVolume", "sliderFXVolume", "sliderControlSense", "sliderQuality" })
+        foreach (string size in new[] { "Full", "Half" })
         {
-            Control<dfProgressBar>(slider, pause.dfPanelSettings);
+            dfSprite raceMap = Sprite("imgRunningRaceMap" + size, pause.dfPanelPause);
+            PropertyBinding.Bind(raceMap, "SpriteName", pause, "RunningRaceMap");
+            PropertyBinding.Bind(raceMap, "IsVisible", pause, "RunningRaceMap" + size + "Visible");
         }
+        pause.dfPanelSettings = ShowHide(Panel("pnlSettings", root.transform, false));
+        SettingsControls(pause.dfPanelSettings, pause, pause.SensitivitySliderChanged);
+        ClickHidesAndShows(pause.dfPanelPause.Find("btnSettings"), pause.dfPanelPause, pause.dfPanelSettings);
+        ClickHidesAndShows(Button("btnBack", pause.dfPanelSettings), pause.dfPanelSettings, pause.dfPanelPause);
+        ClickHidesAndShows(Button("btnSave", pause.dfPanelSettings), pause.dfPanelSettings, pause.dfPanelPause);
         pause.dfPanelBackground = Panel("pnlBackground", root.transform, false);
         pause.dfPanelLoading = Panel("pnlLoading", root.transform, false);
         pause.dfProgressLoading = Control<dfProgressBar>("pbLoading", pause.dfPanelLoading);
@@ -104,6 +108,7 @@ public static class RaceScene
             Label(label, results);
         }
         Sprite("imgTrophy", results);
+        PropertyBinding.Bind(Label("lblRunningRaceChallangeTitle", results), "Text", pause, "RunningRaceChallangeTitle");
         Button("btnRestartFromResults", results);
         Button("btnLeaveFromResults", results);
         dfScrollPanel grid = Control<dfScrollPanel>("pnlGrid", results);

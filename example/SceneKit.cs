@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -65,6 +66,38 @@ public static class SceneKit
         Tween(control, "Show", true, 1f);
         Tween(control, "Hide", false, 0f);
         return control;
+    }
+
+    /// <summary>A button whose click only plays tweens: one panel's "Hide" and another's "Show" (`call BUTTON Play`).</summary>
+    public static void ClickHidesAndShows(dfControl button, dfControl hide, dfControl show)
+    {
+        dfTweenGroup click = Tween(button, "Click", true, 1f);
+        click.Tweens = new[] { hide, show }.Select((panel, i) => panel.GetComponents<dfTweenGroup>().First(t => t.TweenName == (i == 0 ? "Hide" : "Show"))).ToArray();
+    }
+
+    /// <summary>
+    /// The menu's options and the race's settings: the controls slide, whose selected item sets
+    /// SettingsControl, and the sliders, each bound to its setting and its value-changed event to its handler.
+    /// </summary>
+    public static void SettingsControls(dfPanel panel, RGKGameUISettingsBase ui, PropertyChangedEventHandler<float> sensitivityChanged)
+    {
+        dfPanel controls = Panel("touchSlide-Controls", panel);
+        controls.gameObject.AddComponent<TouchSlidePanel>().SelectedIndexChanged += (sender, index) => ui.SettingsControl = index;
+        for (int i = 0; i < 8; i++)
+        {
+            Sprite("Control" + i, controls, "controls_" + i).zindex = i;
+        }
+        Slider(panel, "sliderMusicVolume", ui, "SettingsAudioMusic", ui.AudioSliderChanged);
+        Slider(panel, "sliderFXVolume", ui, "SettingsAudioFX", ui.AudioSliderChanged);
+        Slider(panel, "sliderControlSense", ui, "SettingsControlSensitivity", sensitivityChanged);
+        Slider(panel, "sliderQuality", ui, "SettingsGraphQuality", ui.GraphicSettingsChanged);
+    }
+
+    private static void Slider(dfPanel panel, string name, Component ui, string property, PropertyChangedEventHandler<float> changed)
+    {
+        dfProgressBar slider = Control<dfProgressBar>(name, panel);
+        slider.ValueChanged += changed;
+        PropertyBinding.Bind(slider, "Value", ui, property);
     }
 
     /// <summary>A mesh whose materials use the given shaders, as a car body or glass.</summary>

@@ -313,6 +313,41 @@ public class CareerTests
     }
 
     [Fact]
+    public void SavedOptionsComeBackOnTheSlidersAndTakeEffectOnTheNextStartOfTheMenuAndTheRace()
+    {
+        using (World world = new World())
+        {
+            world.FirstCar();
+            world.Run("call btnOptions Play", "set sliderMusicVolume Value 40", "set sliderFXVolume Value 35", "set sliderQuality Value 1",
+                "set sliderControlSense Value 250", "call touchSlide-Controls MoveRight", "call _GameUI UpdateOptionsData", "call btnSaveOptions Play");
+            Assert.True(Visible("pnlLevelSelect") && !Visible("pnlOptions"));
+
+            // A new start on the same data folder, then a race; the volumes and quality go back to
+            // the engine's before each scene opens.
+            RGKGameData.PlayerProfile = null;
+            foreach (string panel in new[] { "pnlOptions", "pnlSettings" })
+            {
+                if (panel == "pnlSettings")
+                {
+                    world.Race("PolutateAmateurChampionship", "1-EventPanel-2-1/btnRaceButtton1", frames: 0);
+                }
+                SoundManager.SetVolumeMusic(1f);
+                SoundManager.SetVolumeSFX(1f);
+                QualitySettings.SetQualityLevel(0);
+                if (panel == "pnlOptions")
+                {
+                    world.Menu();
+                }
+                world.Frames(35);
+                Assert.Equal(new[] { 40f, 35f, 250f, 1f }, new[] { "sliderMusicVolume", "sliderFXVolume", "sliderControlSense", "sliderQuality" }.Select(s => World.Control<dfProgressBar>(panel + "/" + s).Value));
+                Assert.Equal(1, Commands.Find(panel + "/touchSlide-Controls").GetComponent<TouchSlidePanel>().activeItem);
+                Assert.Equal(new[] { 0.4f, 0.35f }, new[] { (float)Math.Round(SoundManager.VolumeMusic, 3), (float)Math.Round(SoundManager.VolumeSFX, 3) });
+                Assert.Equal(1, QualitySettings.GetQualityLevel());
+            }
+        }
+    }
+
+    [Fact]
     public void ANewNameAndTeamUpdateTheProfileAndThePlayersChampionshipRows()
     {
         using (World world = new World())

@@ -221,6 +221,21 @@ public class RaceTests
     }
 
     [Fact]
+    public void PausePanelShowsTheChosenRacesLocationTypeAndMap()
+    {
+        using (World world = new World())
+        {
+            world.FirstCar();
+            world.Race("PolutateAmateurEvents", "1-EventPanel-1-3/btnRaceButtton1");
+            world.Run("key escape", "frame 1");
+            Assert.Equal(new[] { "Cardiff", "TIME TRIAL" }, new[] { World.Text("pnlPause/lblRunningRaceLocation"), World.Text("pnlPause/lblRunningRaceType") });
+            Assert.Equal("minimap_hills", World.Control<dfSprite>("pnlPause/imgRunningRaceMapHalf").SpriteName);
+            Assert.True(World.Visible("pnlPause/imgRunningRaceMapHalf"));
+            Assert.False(World.Visible("pnlPause/imgRunningRaceMapFull"));
+        }
+    }
+
+    [Fact]
     public void BackButtonPausesAndRestartReloadsTheRaceUnpaused()
     {
         using (World world = new World())

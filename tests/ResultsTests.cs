@@ -223,16 +223,16 @@ public class ResultsTests
             world.FirstCar();
             world.Race("PolutateProChampionship", LapKnockoutRace);
             Race_Manager manager = World.RaceManager;
-            Racer_Detail leader = manager.RegisteredRacers[0];
-            leader.RacerStanding = 7;
+            Racer_Detail last = manager.RegisteredRacers[0];
+            last.RacerStanding = 7;
             Player.RacerStanding = 1;
             Player.RacerLap = 2;
             world.Frames(1);
-            Assert.Equal(leader.RacerName + " Kicked!", Text("lblKicked"));
+            Assert.Equal(last.RacerName + " Kicked!", Text("lblKicked"));
             Assert.Equal(new[] { "1/6", "1" }, new[] { Text("pnlHud/lblPos"), PlayCount("pnlKicked", "Show").ToString() });
-            float kickedTime = leader.RacerTotalTime;
+            float kickedTime = last.RacerTotalTime;
             world.Frames(5);
-            Assert.Equal(kickedTime, leader.RacerTotalTime);
+            Assert.Equal(kickedTime, last.RacerTotalTime);
             Assert.False(World.Control<dfPanel>("pnl-Results").IsVisible);
 
             for (int i = 1; i <= 5; i++)
