@@ -71,8 +71,12 @@ public static class SceneKit
     /// <summary>A button whose click only plays tweens: one panel's "Hide" and another's "Show" (`call BUTTON Play`).</summary>
     public static void ClickHidesAndShows(dfControl button, dfControl hide, dfControl show)
     {
-        dfTweenGroup click = Tween(button, "Click", true, 1f);
-        click.Tweens = new[] { hide, show }.Select((panel, i) => panel.GetComponents<dfTweenGroup>().First(t => t.TweenName == (i == 0 ? "Hide" : "Show"))).ToArray();
+        Tween(button, "Click", true, 1f).Tweens = new[] { TweenOf(hide, "Hide"), TweenOf(show, "Show") };
+    }
+
+    private static dfTweenGroup TweenOf(dfControl control, string name)
+    {
+        return control.GetComponents<dfTweenGroup>().First(t => t.TweenName == name);
     }
 
     /// <summary>
