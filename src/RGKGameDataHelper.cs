@@ -22,9 +22,8 @@ public static class RGKGameDataHelper
         string textPersInfo = string.Empty;
         TextAsset textAsset = (TextAsset)Resources.Load (FileName) as TextAsset;
         StringReader reader = null;
-        // textAsset being null throws here, so the null-reader warning below never triggers for a
-        // missing resource.
-        reader = new StringReader (textAsset.text);
+        // A missing resource leaves the reader null, so the warning below is logged.
+        if (textAsset != null) reader = new StringReader (textAsset.text);
         if (reader == null)  {
             Debug.LogWarning (FileName + ".txt not found in RESOURCES folder or its not readable!");  
 		} else {
@@ -39,7 +38,7 @@ public static class RGKGameDataHelper
             }
         }
        }
-       reader.Close ();  
+       if (reader != null) reader.Close ();  
        return textPersInfo;
    }
 
@@ -49,7 +48,7 @@ public static class RGKGameDataHelper
         string textPersInfo = string.Empty;
         TextAsset textAsset = (TextAsset)Resources.Load(filename) as TextAsset;
         StringReader reader = null;
-        reader = new StringReader(textAsset.text);
+        if (textAsset != null) reader = new StringReader(textAsset.text);
         if (reader == null)
         {
             Debug.LogWarning(filename + ".html not found in RESOURCES folder or its not readable!");
@@ -72,23 +71,21 @@ public static class RGKGameDataHelper
                 }
             }
         }
-        reader.Close();
+        if (reader != null) reader.Close();
         return textPersInfo;
     }
 
 	/// <summary>
-	/// FileMode.Create truncates any existing file, so a failure during Enc leaves nothing written
-	/// but an exception thrown before the file is opened.
+	/// The text is encrypted before FileMode.Create truncates the file, so a failure in Enc leaves
+	/// the existing file as it was; the file is closed whatever happens while writing.
 	/// </summary>
 	public static void WriteToFile(string str, string filename) {
 		string path = pathForDocumentsFile(filename);
-		FileStream f = new FileStream (path, FileMode.Create, FileAccess.Write);;
-		StreamWriter w = new StreamWriter (f);
-
-		w.Write (Enc(str, "SimBrain"));
-
-		w.Close ();
-		f.Close ();
+		string encrypted = Enc(str, "SimBrain");
+		using (FileStream f = new FileStream (path, FileMode.Create, FileAccess.Write))
+		using (StreamWriter w = new StreamWriter (f)) {
+			w.Write (encrypted);
+		}
 	}
 
 	public static string ReadFromFile(string filename) {
@@ -123,11 +120,13 @@ public static class RGKGameDataHelper
 	{
         if (Application.platform == RuntimePlatform.OSXPlayer)
         {
-            // Removing five characters strips "/Data" from dataPath before stepping up one more
-            // directory.
-            string oridinal =Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+            // dataPath ends in the bundle's "/Contents": the first cut leaves the bundle, the
+            // second the folder holding it, where Documents.rgk is made if missing.
+            string oridinal =Application.dataPath.Substring(0, Application.dataPath.LastIndexOf('/'));
             oridinal = oridinal.Substring(0, oridinal.LastIndexOf('/'));
-            return Path.Combine(Path.Combine(oridinal, "Documents.rgk"), filename);
+            string folder = Path.Combine(oridinal, "Documents.rgk");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, filename);
 
 
         } else

@@ -55,7 +55,7 @@ public class SaveDataTests
     }
 
     [Fact]
-    public void SetupKeepsAnExistingProfileAndResetRestoresTheDefaults()
+    public void SetupKeepsAnExistingProfileRunsAgainWhenCutShortAndResetRestoresTheDefaults()
     {
         using (World world = new World())
         {
@@ -70,6 +70,28 @@ public class SaveDataTests
             RGKGameData.ResetData();
             RGKGameData.GetProfileAndProgressFromFile();
             Assert.Equal(25000, RGKGameData.PlayerProgress.PlayerMoney);
+
+            // A first run cut short after the profile was written.
+            foreach (string file in new[] { "ProgressData", "SeriesData", "MessagesData", "AiData", "AppSettings" })
+            {
+                File.Delete(world.SaveFile(file));
+            }
+            RGKGameData.SetupData();
+            RGKGameData.GetProfileAndProgressFromFile();
+            Assert.Equal(25000, RGKGameData.PlayerProgress.PlayerMoney);
+            Assert.Equal(8, RGKGameData.AIs.Count);
+        }
+    }
+
+    [Fact]
+    public void AMacPlayerSavesInDocumentsBesideItsAppBundle()
+    {
+        using (World world = new World())
+        {
+            EngineHost.Platform = RuntimePlatform.OSXPlayer;
+            EngineHost.DataPath = Path.Combine(world.Folder, "Game.app", "Contents");
+            RGKGameData.SetupData();
+            Assert.True(File.Exists(Path.Combine(world.Folder, "Documents.rgk", "ProfileData")));
         }
     }
 

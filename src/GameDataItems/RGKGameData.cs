@@ -35,13 +35,11 @@ namespace GameDataItems {
         public static bool FromGame = false;
 
         /// <summary>
-        /// First-run seeding keys only on the profile file: if ProfileData exists, other missing
-        /// files are not recreated and later reads of them return null.
+        /// First-run seeding keys on the profile file and on AiData, the last file a start cannot do
+        /// without: a setup interrupted between the two is run again.
         /// </summary>
         public static void SetupData() {
-            // Profile is written third, so an interruption after it leaves later files unseeded
-            // while this check then reports setup as done.
-            if(RGKGameDataHelper.ReadFromFile("ProfileData")==null) {
+            if(RGKGameDataHelper.ReadFromFile("ProfileData")==null || RGKGameDataHelper.ReadFromFile("AiData")==null) {
                 RGKGameDataHelper.WriteToFile(RGKGameDataHelper.ReadFromResourcesForSetup("GameDataItems.TrackData"), "TrackData");
                 RGKGameDataHelper.WriteToFile(RGKGameDataHelper.ReadFromResourcesForSetup("GameDataItems.CarData"), "CarData");
                 RGKGameDataHelper.WriteToFile(RGKGameDataHelper.ReadFromResourcesForSetup("GameDataItems.PlayerProfileData"), "ProfileData");

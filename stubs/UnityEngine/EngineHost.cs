@@ -24,6 +24,7 @@ namespace UnityEngine
         private static AsyncOperation s_PendingOperation;
 
         public static string DataPath = "Data";
+        public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
         public static readonly List<string> GuiDrawn = new List<string>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> ScenesLoaded = new List<string>();
@@ -83,6 +84,7 @@ namespace UnityEngine
             QuitCalled = false;
             s_PendingScene = null;
             CurrentScene = string.Empty;
+            Platform = RuntimePlatform.LinuxPlayer;
             Time.timeScale = 1f;
             Time.time = 0f;
             Time.deltaTime = 0f;

@@ -19,7 +19,7 @@ namespace UnityEngine
     {
         public static string dataPath { get { return EngineHost.DataPath; } }
         public static string persistentDataPath { get { return EngineHost.DataPath; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         public static bool isEditor { get { return false; } }
         public static string loadedLevelName { get { return EngineHost.CurrentScene; } }
 
