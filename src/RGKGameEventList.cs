@@ -12,13 +12,22 @@ public class RGKGameEventList : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs on every enable, adding new panels each time without removing earlier ones.
+	/// Runs on every enable, replacing the event panels of an earlier enable.
 	/// </summary>
 	private void  OnEnable ()
     {
         if (EventListPanel != null)
         {
             EventListPanel.SuspendLayout();
+
+            foreach (dfControl oldEvent in EventListPanel.Controls)
+            {
+                if (oldEvent.name.StartsWith("EventPanel-"))
+                {
+                    EventListPanel.RemoveControl(oldEvent);
+                    Destroy(oldEvent.gameObject);
+                }
+            }
 
             // Z-order follows track order, starting at 1.
             int z = 1;

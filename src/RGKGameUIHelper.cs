@@ -246,7 +246,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             if (PlayerMoney >= initialMoney - this.m_moneyAmount)
             {
                 intTimer -= Time.deltaTime;
-                if (intTimer < AnimationSpeed)
+                if (intTimer <= 0)
                 {
                     
                     intTimer = AnimationSpeed; //reset the timer
@@ -284,7 +284,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             if (PlayerMoney >= initialMoney - this.m_moneyAmount)
             {
                 intTimer -= Time.deltaTime;
-                if (intTimer < AnimationSpeed)
+                if (intTimer <= 0)
                 {
 
                     intTimer = AnimationSpeed; //reset the timer
@@ -325,7 +325,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             if (PlayerMoney <= initialMoney + this.m_moneyAmount)
             {
                 intTimer -= Time.deltaTime;
-                if (intTimer < AnimationSpeed)
+                if (intTimer <= 0)
                 {
 
                     intTimer = AnimationSpeed; //reset the timer
@@ -346,7 +346,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             if (PlayerXpOnData <= initialXP + this.m_xpAmount)
             {
                 intTimer -= Time.deltaTime;
-                if (intTimer < AnimationSpeed)
+                if (intTimer <= 0)
                 {
 
                     intTimer = AnimationSpeed; //reset the timer
@@ -1810,7 +1810,14 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
     #region Car Repair        
     public void OnRepairButtonClick(dfControl control, dfMouseEventArgs mouseEvent)
     {        
-        ShowConfirm("Confirm Repair", "Are you sure want to repair this car?","RepairCar");        
+        if (RGKGameData.PlayerProgress.PlayerMoney >= playerCarDataRepairCost)
+        {
+            ShowConfirm("Confirm Repair", "Are you sure want to repair this car?","RepairCar");        
+        }
+        else
+        {
+            ShowMessageBox("Not Enough FT$!","You dont have enough FT$ to repair this car!",string.Empty);
+        }
     }
 
     private void RepairCar()

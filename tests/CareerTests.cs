@@ -515,7 +515,7 @@ public class CareerTests
             world.Menu();
             Assert.Empty(Children("pnlLobby"));
 
-            world.Run("set EventLobby RGKGameEventList.enabled true");
+            world.Run("set EventLobby RGKGameEventList.enabled true", "set EventLobby RGKGameEventList.enabled false", "set EventLobby RGKGameEventList.enabled true");
             Assert.Equal(RGKGameData.Tracks.Select(t => "EventPanel-" + t.Races.Count + "-" + t.ID), Children("pnlLobby"));
             Assert.Equal("PRO CUP", Text("pnlLobby/EventPanel-3-7/lblTitle"));
             Assert.Equal("San Diego", Text("pnlLobby/EventPanel-3-7/btnRaceButtton3/lblTrackName"));

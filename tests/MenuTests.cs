@@ -201,6 +201,12 @@ public class MenuTests
             Assert.Equal("Repair - FT$500", Text("pnlCarOwnedOptions/btnRepair"));
             Assert.Equal(0.25f, ShowcaseBody()[0].GetFloat("_DamagePower"));
 
+            RGKGameData.PlayerProgress.PlayerMoney = 400;
+            world.Run("call _GameUI OnRepairButtonClick btnRepair");
+            Assert.Equal("Not Enough FT$!", Text("pnlMessageBox/lblTitle"));
+            world.Run("call _GameUI btnMessageBoxOkClick btnOk");
+            RGKGameData.PlayerProgress.PlayerMoney = 5000;
+
             world.Run("call _GameUI OnRepairButtonClick btnRepair");
             Assert.Equal("Confirm Repair", Text("pnlMessageBox/lblTitle"));
             world.Run("call _GameUI btnMessageBoxYesClick btnYes", "frame 15");
