@@ -931,12 +931,12 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       // Only the minute component is shown, so hours are dropped. 3725 s shows as "2:05".
       float timeLapseMinutes = timeLapse.Minutes;
       float timeLapseSeconds = timeLapse.Seconds;
-      // The fraction is the hundredths of the time value. It is clamped from 99 up to 0 so that a
+      // The fraction is the hundredths of the time value. From 99 up it is held at 99 so that a
       // value like 59.995 can't print as .100. With one decimal it still prints through {2:0}, so
       // 12.34 s gives "0:12.34" either way.
       float timeLapseFraction = TimeValue * 100 % 100;
       if (timeLapseFraction >= 99)
-        timeLapseFraction = 0;
+        timeLapseFraction = 99;
       if (ShowFraction)
       {
         if (FractionDecimals == 2)
@@ -1075,10 +1075,9 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       if (PlayerMoney <= (initialMoney + m_moneyAmount))
       {
         intTimer_Money -= Time.deltaTime;
-        // intTimer starts at 0.05 and is reset to AnimationSpeed, also 0.05. The label therefore
-        // steps on the first frame where the timer drops below 0.05. That makes one step per frame
-        // rather than one per 0.05 s, unless AnimationSpeed is raised.
-        if (intTimer_Money < 0.05f)
+        // intTimer starts at 0.05 and is reset to AnimationSpeed, also 0.05, so the label steps
+        // once per 0.05 s (at most once a frame).
+        if (intTimer_Money <= 0)
         {
           intTimer_Money = AnimationSpeed;
           lblMoneyFinal.Text = string.Format("FT${0:n0}", PlayerMoney);
@@ -1104,18 +1103,18 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       if (PlayerXp <= (initialXP + m_xpAmount))
       {
         intTimer_Xp -= Time.deltaTime;
-        if (intTimer_Xp < 0.05f)
+        if (intTimer_Xp <= 0)
         {
           intTimer_Xp = AnimationSpeed;
-          PlayerXp = PlayerXp + 50;
           lblXpFinal.Text = PlayerXp.ToString();
+          PlayerXp = PlayerXp + 50;
         }
       }
       else
       {
         // Snaps XP to the exact target once the counter has passed it, because the 50-step
-        // increments usually overshoot. The start value 5000 plus a reward of 120 counts to 5150,
-        // then settles on 5120.
+        // increments usually overshoot. The start value 5000 plus a reward of 120 shows 5000, 5050
+        // and 5100, then settles on 5120.
         PlayerXp = (initialXP + System.Convert.ToInt16(m_xpAmount));
         lblXpFinal.Text = PlayerXp.ToString();
         m_xpAddAnimation = false;

@@ -1011,8 +1011,7 @@ public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
     {
         get
         {
-            // Unlike the other getters, this one does not check RuningRaceInfo for null first.
-            if (GameDataItems.RGKGameData.RuningRaceInfo.SeriesName == null)
+            if (GameDataItems.RGKGameData.RuningRaceInfo == null || GameDataItems.RGKGameData.RuningRaceInfo.SeriesName == null)
             {
                 return string.Empty;
             }

@@ -48,7 +48,7 @@ public class RGKGameUICarSpeed : MonoBehaviour
 	{
 		//works for a car with 9000 max rpm
 		
-        if (lblSpeed != null)
+        if (lblSpeed != null && lblMetric != null)
 		{
 			if(RGKGameData.PlayerProfile != null)
 			{

@@ -65,15 +65,18 @@ public class RGKMiniMap : MonoBehaviour
     
 	/// <summary>
 	/// Host controls are resolved here as well, because a marker's OnEnable can run before this
-	/// component's Start. If no template matches the type, item.marker is null but the item is
-	/// still listed.
+	/// component's Start. If no template matches the type, item.marker is null and the item is
+	/// not listed.
 	/// </summary>
 	public void AddMarker(RGKMiniMapMarker item)
     {
         ensureControlReference();
 
         item.marker = instantiateMarker(item);
-        this.markers.Add(item);
+        if (item.marker != null)
+        {
+            this.markers.Add(item);
+        }
     }
     
     private dfControl instantiateMarker(RGKMiniMapMarker markerItem)
@@ -112,7 +115,7 @@ public class RGKMiniMap : MonoBehaviour
     }
     
     /// <summary>
-    /// Only items found in the list have their control destroyed and detached.
+    /// Only items found in the list have their marker object destroyed and detached.
     /// </summary>
     public void RemoveMarker(RGKMiniMapMarker item)
     {
@@ -120,7 +123,7 @@ public class RGKMiniMap : MonoBehaviour
         {
             if(item.marker != null)
             {
-	            Destroy(item.marker);
+	            Destroy(item.marker.gameObject);
 			}
             rivalHostControl.RemoveControl(item.marker);
         }

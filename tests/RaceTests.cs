@@ -348,6 +348,11 @@ public class RaceTests
             world.Run("set MiniMap RotateMap false", "frame 1");
             Assert.Equal(0f, rotate.transform.eulerAngles.z, 2);
             Assert.Equal(270f, playerMarker.transform.eulerAngles.z, 2);
+
+            // A rival marker whose type has no template any more is left off the map.
+            Commands.Find("MiniMap").GetComponent<RGKMiniMap>().markerTypes.RemoveAt(1);
+            world.Run("set Car2AI(Clone) RGKMiniMapMarker.enabled false", "set Car2AI(Clone) RGKMiniMapMarker.enabled true", "frame 1");
+            Assert.Equal(2, image.Controls.Count);
         }
     }
 

@@ -337,8 +337,8 @@ public class ResultsTests
             world.FirstCar();
             world.Race(Championship, CircuitRace, frames: 1);
             RGKDaikonUIHud hud = Hud;
-            Assert.Equal(new[] { "1:35.50", "01:35", "2:05.00", "02:05", "0:00.00", "00:00" },
-                new[] { hud.FormatTime(95.5f, true, 2), hud.FormatTime(95.5f, false, 2), hud.FormatTime(3725f, true, 2), hud.FormatTime(3725f, false, 2), hud.FormatTime(0f, true, 2), hud.FormatTime(-3f, false, 2) });
+            Assert.Equal(new[] { "1:35.50", "01:35", "2:05.00", "02:05", "0:00.00", "00:00", "0:12.99" },
+                new[] { hud.FormatTime(95.5f, true, 2), hud.FormatTime(95.5f, false, 2), hud.FormatTime(3725f, true, 2), hud.FormatTime(3725f, false, 2), hud.FormatTime(0f, true, 2), hud.FormatTime(-3f, false, 2), hud.FormatTime(12.99f, true, 2) });
         }
     }
 
@@ -455,7 +455,11 @@ public class ResultsTests
             world.Race("PolutateAmateurEvents", TimeTrialRace);
             Finish(world, 2);
             Assert.Equal(new[] { "1800", "360" }, new[] { Text("lblReward"), Text("lblXP") });
-            world.Frames(60);
+            for (int i = 0; i < 60; i++)
+            {
+                world.Frames(1);
+                Assert.True(Text("lblXpFinal") == string.Empty || int.Parse(Text("lblXpFinal")) <= 360);
+            }
             Assert.Equal(new[] { "FT$6,800", "360" }, new[] { Text("lblMoneyFinal"), Text("lblXpFinal") });
         }
     }
