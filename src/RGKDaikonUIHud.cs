@@ -253,21 +253,21 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
     // show neither.
     if (RaceData.RaceTypeEnum == RaceTypeEnum.TimeTrial) // Time Trial
       pnlTimer.IsVisible = true;
-    else if (RaceData.RaceTypeEnum == RaceTypeEnum.KnockOut)
+    else if (RaceData.RaceTypeEnum == RaceTypeEnum.TimeKnockout)
     {
       pnlTimer.IsVisible = true;
       pnlKicked.IsVisible = true;
-    } else if (RaceData.RaceTypeEnum == RaceTypeEnum.Elimination)
+    } else if (RaceData.RaceTypeEnum == RaceTypeEnum.LapKnockout)
        pnlKicked.IsVisible = true;
-    else if (RaceData.RaceTypeEnum == RaceTypeEnum.TMTSpeedChallenge)
+    else if (RaceData.RaceTypeEnum == RaceTypeEnum.SpeedTrap)
     {
       pnlTimer.IsVisible = true;
       PlayAnimation(pnlTimer, "Show", true);
-      if (RaceData.SpeedTrapMode == eSpeedTrapMode.ReachMax_Kmh)
+      if (RaceData.SpeedTrapMode == eSpeedTrapMode.BestSpeedWins)
       {
         lblTimerText.Text = "Speed Reached";
       }
-      else if (RaceData.SpeedTrapMode == eSpeedTrapMode.MaxReachInKms_Kmh)
+      else if (RaceData.SpeedTrapMode == eSpeedTrapMode.BestSingleSpeed)
       {
         lblTimerText.Text = "Checkpoint Speed";
       }
@@ -294,7 +294,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       }
     }
 
-      // The TMT speed block further down reads PlayerDetails without this null guard.
+      // The speed-trap block further down reads PlayerDetails without this null guard.
       if (PlayerDetails != null)
       {
 
@@ -397,7 +397,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
     {
       lblTimerText.Text = "Time Left";
       lblTimer.Text = FormatTime(RaceManager.TimeNextCheckPoint, true, 2);
-    } else if (RaceManager.RaceType == RaceTypeEnum.KnockOut)
+    } else if (RaceManager.RaceType == RaceTypeEnum.TimeKnockout)
     {
       if (RaceManager.isKOCountdownFinished)
       {
@@ -410,9 +410,9 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
         lblTimer.Text = FormatTime(RaceManager.TimeToStartKO, false, 2);
       }
     }
-    else if (RaceManager.RaceType == RaceTypeEnum.TMTSpeedChallenge)
+    else if (RaceManager.RaceType == RaceTypeEnum.SpeedTrap)
     {
-      if (RaceManager.SpeedTrapMode == eSpeedTrapMode.ReachMax_Kmh)
+      if (RaceManager.SpeedTrapMode == eSpeedTrapMode.BestSpeedWins)
       {
         if (RaceManager.IsRaceStarted)
         {
@@ -432,7 +432,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
           lblTimer.Text = "---";
         }
       }
-      else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.MaxReachInKms_Kmh)
+      else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.BestSingleSpeed)
       {
         if (RaceManager.IsRaceStarted)
         {
@@ -836,12 +836,12 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       //RaceType will assgin result field 
       switch (RaceManager.RaceType)
       {
-        case RaceTypeEnum.Elimination:
-        case RaceTypeEnum.KnockOut:
+        case RaceTypeEnum.LapKnockout:
+        case RaceTypeEnum.TimeKnockout:
           i.DataField = string.Empty;
           break;
-        case RaceTypeEnum.Race:
-        case RaceTypeEnum.Lap:
+        case RaceTypeEnum.PointToPoint:
+        case RaceTypeEnum.Circuit:
         case RaceTypeEnum.TimeTrial:
           // Racers up to the player's standing show their real total time. Racers behind the
           // player show the previous time plus a random 2–15 s each. So with the player 2nd at
@@ -859,8 +859,8 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
           }
 
           break;
-        case RaceTypeEnum.TMTSpeedChallenge:
-          if (RaceManager.SpeedTrapMode == eSpeedTrapMode.MaxReachInKms_Kmh)
+        case RaceTypeEnum.SpeedTrap:
+          if (RaceManager.SpeedTrapMode == eSpeedTrapMode.BestSingleSpeed)
           {
             if (m_graphDisplayMile == false)
             {
@@ -872,7 +872,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
             }
 
           }
-          else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.MaxSpeedInKms_Kmh)
+          else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.TotalMeasuredSpeed)
           {
             if (m_graphDisplayMile == false)
             {
@@ -883,7 +883,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
               i.DataField = string.Format("{0:0.00} mph", (RacerData.RacerSumOfSpeeds * 0.621371));
             }
           }
-          else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.ReachMax_Kmh)
+          else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.BestSpeedWins)
           {
             if (m_graphDisplayMile == false)
             {

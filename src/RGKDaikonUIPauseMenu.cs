@@ -289,10 +289,10 @@ public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
 		RaceManager.RaceType = RaceData.RaceTypeEnum;
 		
 		// If raceType is SpeedTrap then set checkPoints to display ProSpeedTrap detail
-		if (RaceData.RaceTypeEnum == RaceTypeEnum.eSpeedTrap){
+		if (RaceData.RaceTypeEnum == RaceTypeEnum.SpeedTrap){
 			RaceManager.SpeedTrapMode = RaceData.SpeedTrapMode;
 			// Activate ad SpeedTraps
-			if (RaceData.SpeedTrapMode != eSpeedTrapMode.eTotalOnLand && checkPointAdsChild != null){
+			if (RaceData.SpeedTrapMode != eSpeedTrapMode.BestSpeedWins && checkPointAdsChild != null){
 				checkPointAdsChild.gameObject.SetActive(true);
 			}
 			if (checkPointChild != null){

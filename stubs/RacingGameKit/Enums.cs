@@ -1,33 +1,22 @@
 // Stand-in for the racing kit's enums (RacingGameKit): the kit itself can't be had here.
-// Only the values the game's files name; the older names the files also use are aliases of
-// the same value. Driving physics, AI and audio output are not rebuilt.
+// Only the values the game's files name. Driving physics, AI and audio output are not rebuilt.
 namespace RacingGameKit
 {
     public enum RaceTypeEnum
     {
         PointToPoint = 0,
-        Race = 0,
         Circuit = 1,
-        Lap = 1,
         LapKnockout = 2,
-        Elimination = 2,
         TimeKnockout = 3,
-        KnockOut = 3,
         SpeedTrap = 4,
-        eSpeedTrap = 4,
-        TMTSpeedChallenge = 4,
         TimeTrial = 5
     }
 
     public enum eSpeedTrapMode
     {
         BestSingleSpeed = 0,
-        MaxReachInKms_Kmh = 0,
         BestSpeedWins = 1,
-        ReachMax_Kmh = 1,
-        eTotalOnLand = 1,
-        TotalMeasuredSpeed = 2,
-        MaxSpeedInKms_Kmh = 2
+        TotalMeasuredSpeed = 2
     }
 
     public enum eCheckpointItemType
