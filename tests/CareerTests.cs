@@ -10,8 +10,7 @@ using Xunit;
 using static World;
 
 /// <summary>
-/// Issue 4: career (job 4), race choice (job 5), options and system (job 6) and the menu scene's
-/// helpers (jobs 13-16).
+/// The career, race choice, options and system, and the menu scene's helpers.
 /// </summary>
 public class CareerTests
 {
@@ -51,7 +50,7 @@ public class CareerTests
         RGKGameData.ChampionshipsProgress.Add(progress);
     }
 
-    // ---------- Job 4: career ----------
+    // ---------- career ----------
 
     [Fact]
     public void SeriesOneOpensItsChampionshipWithLockedFinalStartButtonAndItsSingleEvents()
@@ -207,7 +206,7 @@ public class CareerTests
         }
     }
 
-    // ---------- Job 5: race choice and start ----------
+    // ---------- race choice and start ----------
 
     [Fact]
     public void ARaceButtonFillsTheUpcomingPanelAndRaceInfoAndStartLoadsTheRaceScene()
@@ -282,7 +281,7 @@ public class CareerTests
         }
     }
 
-    // ---------- Job 6: options and system ----------
+    // ---------- options and system ----------
 
     [Fact]
     public void OptionsReachTheSoundAndQualityAndAreSavedInTheProfile()
@@ -452,7 +451,7 @@ public class CareerTests
         }
     }
 
-    // ---------- Jobs 13-16: the menu scene's helpers ----------
+    // ---------- the menu scene's helpers ----------
 
     [Fact]
     public void ScreenFadeDrawsABlackMaskWhoseAlphaFallsOverThreeSecondsByLineOrCurve()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static World;
 
-/// <summary>Issue 3: the main menu's start and messages (job 2) and the garage (job 3).</summary>
+/// <summary>The main menu's start and messages, and the garage.</summary>
 public class MenuTests
 {
     private static PlayerProgressData SavedProgress()

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the race scene's setup (job 7), pause menu (job 8), minimap (job 11), and
-/// speedometer and speed push (job 12), run from a race chosen in the menu.
+/// The race scene's setup, pause menu, minimap, and speedometer and speed push, run from a race
+/// chosen in the menu.
 /// </summary>
 public class RaceTests
 {
@@ -50,7 +50,7 @@ public class RaceTests
         Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", got " + actual);
     }
 
-    // Job 7
+    // Race setup
     [Fact]
     public void RaceChosenInTheMenuPlacesItsTrackRacersDamageAndPaintThenCountsDown()
     {
@@ -154,7 +154,7 @@ public class RaceTests
         }
     }
 
-    // Job 8
+    // Pause menu
     [Fact]
     public void PauseMenuStopsTheRaceAppliesItsSettingsAndLeavesForTheMenu()
     {
@@ -318,7 +318,7 @@ public class RaceTests
         }
     }
 
-    // Job 11
+    // Minimap
     [Fact]
     public void MiniMapMarksTheRacersAndFollowsAndTurnsWithThePlayer()
     {
@@ -384,7 +384,7 @@ public class RaceTests
         }
     }
 
-    // Job 12
+    // Speedometer and speed push
     [Fact]
     public void SpeedometerShowsSpeedGearAndNeedleAndTheSpeedIsPushed()
     {

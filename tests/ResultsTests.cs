@@ -8,7 +8,7 @@ using Xunit;
 using static World;
 
 /// <summary>
-/// Issue 6: the race HUD (job 9) and the results (job 10), from a race chosen in the menu.
+/// The race HUD and the results, from a race chosen in the menu.
 /// </summary>
 public class ResultsTests
 {
@@ -61,7 +61,7 @@ public class ResultsTests
         return RGKGameData.PlayerProgress.ChampionshipsProgress.Single(c => c.SeriesID == series).ChampionshipItems.ToDictionary(i => i.PlayerName, i => i.Points);
     }
 
-    // Job 9
+    // HUD
     [Fact]
     public void HudShowsCountdownLightsLapPositionFinalLapAndWrongWay()
     {
@@ -277,7 +277,7 @@ public class ResultsTests
         }
     }
 
-    // Job 10
+    // Results
     [Fact]
     public void FinishShowsResultsSavesProgressCountsUpAndLeavesForTheEventJustRaced()
     {
