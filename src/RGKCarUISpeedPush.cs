@@ -13,9 +13,9 @@ public class RGKCarUISpeedPush : MonoBehaviour
 	void Start ()
 	{
 		// If the object or its component is missing, RGKActiveUI stays null and nothing is pushed.
-		GameObject RacerManager	= (GameObject)GameObject.Find("_RaceManager");
+		GameObject RacerManager	= GameObject.Find("_RaceManager");
 		if(RacerManager!=null)
-		 RGKActiveUI	 = (RaceUIMobileSample)( RacerManager.GetComponent(typeof(RaceUIMobileSample)) as RaceUIMobileSample );
+		 RGKActiveUI	 = RacerManager.GetComponent(typeof(RaceUIMobileSample)) as RaceUIMobileSample;
 	}
 	
 	// Update is called once per frame

@@ -296,7 +296,7 @@ public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
 				checkPointAdsChild.gameObject.SetActive(true);
 			}
 			if (checkPointChild != null){
-				Component[] allCheckpoints = ((GameObject)checkPointChild.gameObject).GetComponentsInChildren(typeof(CheckPointItem));
+				Component[] allCheckpoints = checkPointChild.gameObject.GetComponentsInChildren(typeof(CheckPointItem));
 				foreach (Component checkPoint in allCheckpoints){
 					CheckPointItem _CheckPoint = (CheckPointItem) checkPoint;
 					_CheckPoint.ItemType = RacingGameKit.eCheckpointItemType.eIsSpeedTrap;

@@ -20,7 +20,7 @@ public static class RGKGameDataHelper
 	public static string ReadFromResourcesForSetup(string FileName)
 	{
         string textPersInfo = string.Empty;
-        TextAsset textAsset = (TextAsset)Resources.Load (FileName) as TextAsset;
+        TextAsset textAsset = Resources.Load (FileName) as TextAsset;
         StringReader reader = null;
         // A missing resource leaves the reader null, so the warning below is logged.
         if (textAsset != null) reader = new StringReader (textAsset.text);
@@ -46,7 +46,7 @@ public static class RGKGameDataHelper
     {
         string filename = "helpfile";
         string textPersInfo = string.Empty;
-        TextAsset textAsset = (TextAsset)Resources.Load(filename) as TextAsset;
+        TextAsset textAsset = Resources.Load(filename) as TextAsset;
         StringReader reader = null;
         if (textAsset != null) reader = new StringReader(textAsset.text);
         if (reader == null)

@@ -1050,13 +1050,13 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                         if (Track.UnlockBonus > 0)
                         {
                             // Example: UnlockThropy 5 with 3 trophies fills "%s" with 2.
-                            lblMessage.Text = lblMessage.Text.Replace("%s", ((int)(Track.UnlockThropy - Thropies)).ToString());
+                            lblMessage.Text = lblMessage.Text.Replace("%s", (Track.UnlockThropy - Thropies).ToString());
                             lblUnlockBonus.Text = lblUnlockBonus.Text.Replace("%s", "FT$"+Track.UnlockBonus.ToString());
                         }
                         else
                         {
                             //regular
-                            lblMessage.Text = "Win " + ((int)(Track.UnlockThropy - Thropies)).ToString() + " more trophies in this series\r\n to unlock this races";
+                            lblMessage.Text = "Win " + (Track.UnlockThropy - Thropies).ToString() + " more trophies in this series\r\n to unlock this races";
                             lblUnlockBonus.IsVisible = false;
                         }
                     }
@@ -1462,7 +1462,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                 lbMaxSpeed.Text = cData.Speed + " KMH";
                 dfLabel lbAceleration = (dfLabel)CarPanel.Find("V2");
                 // Fast is stored in tenths of a second. Example: 45 is shown as "4.5s".
-                lbAceleration.Text = (((float)cData.Fast) / 10) + "s";
+                lbAceleration.Text = (cData.Fast / 10) + "s";
                 dfLabel lbEngine = (dfLabel)CarPanel.Find("V3");
                 lbEngine.Text = cData.BHP + "Hp";
                 dfLabel lbHandling = (dfLabel)CarPanel.Find("V4");
