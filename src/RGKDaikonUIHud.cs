@@ -755,16 +755,13 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
       var points = RGKGameData.Points[count];
       if (!RacerObj.IsPlayer)
       {
-        var playerID = 0;
-        AiData aidata = null;
-
         // AI racers are expected to carry AiData in RacerMiscObject. The player is stored under
         // PlayerID 0, so an AI ID of 0 would share the player's row.
-        aidata = (AiData)RacerObj.RacerMiscObject;
+        AiData aidata = (AiData)RacerObj.RacerMiscObject;
 
 
 
-        playerID = aidata.ID;
+        var playerID = aidata.ID;
         var chmp = result.ChampionshipItems.Where(ChampionshipItemData => ChampionshipItemData.PlayerID == playerID);
         if (chmp.Count() > 0)
         {
@@ -925,8 +922,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
     // Zero or negative input keeps the placeholder: "0:00.00" with a fraction, "00:00" without.
     if (TimeValue > 0)
     {
-      TimeSpan timeLapse;
-      timeLapse = TimeSpan.FromSeconds(TimeValue);
+      TimeSpan timeLapse = TimeSpan.FromSeconds(TimeValue);
 
       // Only the minute component is shown, so hours are dropped. 3725 s shows as "2:05".
       float timeLapseMinutes = timeLapse.Minutes;

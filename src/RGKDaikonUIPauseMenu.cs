@@ -867,8 +867,7 @@ public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
 		string[] ColorString = ColorData.Split(',');
 		// Expects "r,g,b" with 0..255 components; for example "255,128,0" gives (1, 0.502, 0).
 		// float.Parse uses the current culture.
-		UnityEngine.Color MyColor = new Color((float.Parse(ColorString[0]))/255,(float.Parse(ColorString[1]))/255,(float.Parse(ColorString[2]))/255);
-		return MyColor;
+		return new Color((float.Parse(ColorString[0]))/255,(float.Parse(ColorString[1]))/255,(float.Parse(ColorString[2]))/255);
 	}
 	
 	// Menu settings changed

@@ -92,12 +92,10 @@ public static class RGKGameDataHelper
 		string path = pathForDocumentsFile(filename);
 		if (File.Exists(path)) {
 
-			FileStream f = new FileStream (path, FileMode.Open, FileAccess.Read);;
+			FileStream f = new FileStream (path, FileMode.Open, FileAccess.Read);
 			StreamReader r = new StreamReader (f);
 
-		    string output = null;
-
-		    output = r.ReadToEnd();
+		    string output = r.ReadToEnd();
 
 			r.Close ();
 			f.Close ();

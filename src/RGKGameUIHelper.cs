@@ -601,9 +601,8 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
     {
         // A series counts as completed when its trophies equal the total number of races across
         // its championship tracks. Example: championship tracks of 3 + 2 races need 5 trophies.
-        foreach (SeriesData oProSeries in RGKGameData.Series)
+        foreach (SeriesData oSeries in RGKGameData.Series)
         {
-            SeriesData oSeries = oProSeries;
             // calculate last unlockable event for this series
             int LastEvent = 0;
             foreach (TrackData Track in RGKGameData.Tracks)
@@ -821,8 +820,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                      where CSeriesData.ID == SeriesID
                      select CSeriesData;
 
-        SeriesData MySeriesData = Series.First();
-        return MySeriesData;
+        return Series.First();
     }
 
     public void PolutateAmateurChampionship()
@@ -1084,10 +1082,9 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                         for (int j = 0; j < Track.Races.Count; j++)
                         {
                             RaceData RaceData = Track.Races[j];
-                            dfPanel pnlRaceButton = null;
                             // Race buttons are looked up as "btnRaceButtton1", "btnRaceButtton2",
                             // ... by race position.
-                            pnlRaceButton = (dfPanel)TrackGroupPanel.Find("btnRaceButtton" + (j + 1));
+                            dfPanel pnlRaceButton = (dfPanel)TrackGroupPanel.Find("btnRaceButtton" + (j + 1));
                             pnlRaceButton.IsVisible = true;
 
                             RGKRaceProperties RaceProperty = pnlRaceButton.gameObject.AddComponent<RGKRaceProperties>();
@@ -1316,13 +1313,12 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
 
     public void CarPanelSectedIndexChanged(object sender, int value)
     {
-        int iValue = value;
         // Out-of-range slide indexes are ignored so that drag events past either end are harmless.
-        if (iValue < 0 )
+        if (value < 0 )
         {
             return;
         }
-        if (iValue > RGKGameData.Cars.Count - 1)
+        if (value > RGKGameData.Cars.Count - 1)
         {
             return;
         }
@@ -1440,9 +1436,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                     continue;
                 }
 
-                dfPanel CarPanel = null;
-
-                CarPanel = (dfPanel)Instantiate(CarTemplate);
+                dfPanel CarPanel = (dfPanel)Instantiate(CarTemplate);
                 RGKUnlockableCarProperties oUnlockProp = CarPanel.gameObject.AddComponent<RGKUnlockableCarProperties>();
                 oUnlockProp.CarData = cData;
 
@@ -1657,8 +1651,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
 
         // Colors are stored as "r,g,b" with 0–255 parts. Example: "255,128,0" becomes (1, 0.502,
         // 0).
-        Color BackgroundColor = new Color(float.Parse(CData[0]) / 255f, float.Parse(CData[1]) / 255f, float.Parse(CData[2]) / 255f);
-        return BackgroundColor;
+        return new Color(float.Parse(CData[0]) / 255f, float.Parse(CData[1]) / 255f, float.Parse(CData[2]) / 255f);
     }
 
     private void PopulateColorsForCar(int CarIndex)
@@ -2171,10 +2164,8 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         {
             TouchSlidePanel oCarSlide = m_SlidePanelCarSelect.GetComponent<TouchSlidePanel>();
 
-            CarData cData;
-            int iWhichOne = oCarSlide.activeItem;
-            RGKUnlockableCarProperties oCarProperty = oCarSlide.Controls[iWhichOne].gameObject.GetComponent<RGKUnlockableCarProperties>();
-            cData = oCarProperty.CarData;
+            RGKUnlockableCarProperties oCarProperty = oCarSlide.Controls[oCarSlide.activeItem].gameObject.GetComponent<RGKUnlockableCarProperties>();
+            CarData cData = oCarProperty.CarData;
             long CarPrice = cData.Price;
 
             if (RGKGameData.PlayerProgress.PlayerMoney >= CarPrice)
@@ -2194,10 +2185,8 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         {
             TouchSlidePanel oCarSlide = m_SlidePanelCarSelect.GetComponent<TouchSlidePanel>();
 
-            CarData cData;
-            int iWhichOne = oCarSlide.activeItem;
-            RGKUnlockableCarProperties oCarProperty = oCarSlide.Controls[iWhichOne].gameObject.GetComponent<RGKUnlockableCarProperties>();
-            cData = oCarProperty.CarData;
+            RGKUnlockableCarProperties oCarProperty = oCarSlide.Controls[oCarSlide.activeItem].gameObject.GetComponent<RGKUnlockableCarProperties>();
+            CarData cData = oCarProperty.CarData;
             
 
             return cData;

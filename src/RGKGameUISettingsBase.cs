@@ -152,10 +152,7 @@ public class RGKGameUISettingsBase : MonoBehaviour
 	/// </summary>
 	internal float ConvertSteering(int Value)
 	{
-        float convertedValue = 0.0f;
-        convertedValue = ((1f / 50f) * 1f) * Value;
-
-        return convertedValue;
+        return (1f / 50f) * Value;
 	}
     
     /// <summary>

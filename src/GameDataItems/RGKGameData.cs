@@ -105,38 +105,28 @@ namespace GameDataItems {
         /// </summary>
         public static List<TrackData> GetEventsFromFile() {
             string readFromFile = RGKGameDataHelper.ReadFromFile("TrackData");
-            List<TrackData> result;
-            result = JsonConvert.DeserializeObject<List<TrackData>>(readFromFile);
-            return result;
+            return JsonConvert.DeserializeObject<List<TrackData>>(readFromFile);
         }
 
         public static List<SeriesData> GetSeriesFromFile() {
             string readFromFile = RGKGameDataHelper.ReadFromFile("SeriesData");
-            List<SeriesData> result;
-            result = JsonConvert.DeserializeObject<List<SeriesData>>(readFromFile);
-            return result;
+            return JsonConvert.DeserializeObject<List<SeriesData>>(readFromFile);
         }
 
         public static List<CarData> GetCarsFromFile() {
             string readFromFile = RGKGameDataHelper.ReadFromFile("CarData");
-            List<CarData> result;
-            result = JsonConvert.DeserializeObject<List<CarData>>(readFromFile);
-            return result;
+            return JsonConvert.DeserializeObject<List<CarData>>(readFromFile);
         }
 
         public static List<AiData> GetAIFromFile()
         {
             string readFromFile = RGKGameDataHelper.ReadFromFile("AiData");
-            List<AiData> result;
-            result = JsonConvert.DeserializeObject<List<AiData>>(readFromFile);
-            return result;
+            return JsonConvert.DeserializeObject<List<AiData>>(readFromFile);
         }
 
         public static List<MessagesData> GetMessagesFromFile() {
             string readFromFile = RGKGameDataHelper.ReadFromFile("MessagesData");
-            List<MessagesData> result;
-            result = JsonConvert.DeserializeObject<List<MessagesData>>(readFromFile);
-            return result;
+            return JsonConvert.DeserializeObject<List<MessagesData>>(readFromFile);
         }
 
 
@@ -146,17 +136,14 @@ namespace GameDataItems {
         /// </summary>
         public static void GetProfileAndProgressFromFile() {
             string readFromFile = RGKGameDataHelper.ReadFromFile("ProfileData");
-            PlayerProfileData result = JsonConvert.DeserializeObject<PlayerProfileData>(readFromFile);
-            PlayerProfile = result;
+            PlayerProfile = JsonConvert.DeserializeObject<PlayerProfileData>(readFromFile);
             readFromFile = RGKGameDataHelper.ReadFromFile("ProgressData");
-            var result2 = JsonConvert.DeserializeObject<PlayerProgressData>(readFromFile);
-            PlayerProgress = result2;
+            PlayerProgress = JsonConvert.DeserializeObject<PlayerProgressData>(readFromFile);
             readFromFile = RGKGameDataHelper.ReadFromFile("AppSettings");
             // AppSettings is optional: when its file is missing the previous in-memory value is
             // kept instead of being cleared.
             if(readFromFile!=null) {
-                var result3 = JsonConvert.DeserializeObject<AppSettingsData>(readFromFile);
-                AppSettings = result3;
+                AppSettings = JsonConvert.DeserializeObject<AppSettingsData>(readFromFile);
             }
 
             Series = GetSeriesFromFile();
