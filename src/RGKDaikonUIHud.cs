@@ -819,23 +819,23 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
     List<Racer_Detail> RacerList = RaceManager.RegisteredRacers;
     List<GridDataTemplateResults> items = new List<GridDataTemplateResults>();
 
-    var racerStandingComparer = RacerList.OrderBy(Racer_Detail => Racer_Detail.RacerStanding);
+    var racersByStanding = RacerList.OrderBy(Racer_Detail => Racer_Detail.RacerStanding);
 
     // Pos is the row counter in standing order, not RacerStanding itself, so it always runs 1..n
     // even if standings repeat.
     int ctr = 1;
-    float od = 0;
-    foreach (var RacerData in racerStandingComparer)
+    float previousTime = 0;
+    foreach (var RacerData in racersByStanding)
     {
-      var i = new GridDataTemplateResults();
-      i.Pos = ctr;
-      i.Name = RacerData.RacerName;
+      var row = new GridDataTemplateResults();
+      row.Pos = ctr;
+      row.Name = RacerData.RacerName;
       //RaceType will assgin result field 
       switch (RaceManager.RaceType)
       {
         case RaceTypeEnum.LapKnockout:
         case RaceTypeEnum.TimeKnockout:
-          i.DataField = string.Empty;
+          row.DataField = string.Empty;
           break;
         case RaceTypeEnum.PointToPoint:
         case RaceTypeEnum.Circuit:
@@ -846,13 +846,13 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
           if (ctr <= PlayerDetails.RacerStanding)
           {
             //AI still behind player at grid screen
-            i.DataField = FormatTime(RacerData.RacerTotalTime, true, 2);
-            od = (float)RacerData.RacerTotalTime;
+            row.DataField = FormatTime(RacerData.RacerTotalTime, true, 2);
+            previousTime = (float)RacerData.RacerTotalTime;
           }
           else
           { //Just for fake postRace screen
-            od = od + UnityEngine.Random.Range(2f, 15f);
-            i.DataField = FormatTime(od, true, 2);
+            previousTime = previousTime + UnityEngine.Random.Range(2f, 15f);
+            row.DataField = FormatTime(previousTime, true, 2);
           }
 
           break;
@@ -861,11 +861,11 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
           {
             if (m_graphDisplayMile == false)
             {
-              i.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerHighestSpeed));
+              row.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerHighestSpeed));
             }
             else
             {
-              i.DataField = string.Format("{0:0.00} mph", (RacerData.RacerHighestSpeed * 0.621371));
+              row.DataField = string.Format("{0:0.00} mph", (RacerData.RacerHighestSpeed * 0.621371));
             }
 
           }
@@ -873,22 +873,22 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
           {
             if (m_graphDisplayMile == false)
             {
-              i.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerSumOfSpeeds));
+              row.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerSumOfSpeeds));
             }
             else
             {
-              i.DataField = string.Format("{0:0.00} mph", (RacerData.RacerSumOfSpeeds * 0.621371));
+              row.DataField = string.Format("{0:0.00} mph", (RacerData.RacerSumOfSpeeds * 0.621371));
             }
           }
           else if (RaceManager.SpeedTrapMode == eSpeedTrapMode.BestSpeedWins)
           {
             if (m_graphDisplayMile == false)
             {
-              i.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerHighestSpeedInRaceAsKm));
+              row.DataField = string.Format("{0:0.00} kmh", (RacerData.RacerHighestSpeedInRaceAsKm));
             }
             else
             {
-              i.DataField = string.Format("{0:0.00} mph", (RacerData.RacerHighestSpeedInRaceAsMile));
+              row.DataField = string.Format("{0:0.00} mph", (RacerData.RacerHighestSpeedInRaceAsMile));
             }
           }
           break;
@@ -896,7 +896,7 @@ public class RGKDaikonUIHud : RGKGameUISettingsBase, IRGKUI
 
 
 
-      items.Add(i);
+      items.Add(row);
       ctr++;
     }
 

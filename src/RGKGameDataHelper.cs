@@ -120,9 +120,9 @@ public static class RGKGameDataHelper
         {
             // dataPath ends in the bundle's "/Contents": the first cut leaves the bundle, the
             // second the folder holding it, where Documents.rgk is made if missing.
-            string oridinal =Application.dataPath.Substring(0, Application.dataPath.LastIndexOf('/'));
-            oridinal = oridinal.Substring(0, oridinal.LastIndexOf('/'));
-            string folder = Path.Combine(oridinal, "Documents.rgk");
+            string parent =Application.dataPath.Substring(0, Application.dataPath.LastIndexOf('/'));
+            parent = parent.Substring(0, parent.LastIndexOf('/'));
+            string folder = Path.Combine(parent, "Documents.rgk");
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, filename);
 
@@ -136,9 +136,9 @@ public static class RGKGameDataHelper
 		}
 		else
 		{
-		    string oridinal =Application.dataPath;
-            oridinal = oridinal.Substring(0, oridinal.LastIndexOf('/'));
-            return Path.Combine(oridinal, filename+".rgk");
+		    string parent =Application.dataPath;
+            parent = parent.Substring(0, parent.LastIndexOf('/'));
+            return Path.Combine(parent, filename+".rgk");
 		}
 
 	}

@@ -52,11 +52,11 @@ public class RGKGameEventList : MonoBehaviour {
                 newEvent.zindex = z;
                 z++;
 
-                dfLabel anLbl = (dfLabel)newEvent.Find("lblTitle");
-                anLbl.Text = item.PanelTitle;
+                dfLabel lblTitle = (dfLabel)newEvent.Find("lblTitle");
+                lblTitle.Text = item.PanelTitle;
 
-                dfLabel anLbl1 = (dfLabel)newEvent.Find("lblExpl");
-                anLbl1.Text = item.ChallangeTitle;
+                dfLabel lblExpl = (dfLabel)newEvent.Find("lblExpl");
+                lblExpl.Text = item.ChallangeTitle;
 
                 for (int i = 0; i < item.Races.Count; i++)
                 {
@@ -68,16 +68,16 @@ public class RGKGameEventList : MonoBehaviour {
                     dfButton btnRace = (dfButton)_racebtn.Find("imgRaceButton");
                     btnRace.BackgroundSprite = _race.BackgroundSprite;
 
-                    dfLabel anLbl2 = (dfLabel)_racebtn.Find("lblRaceType");
-                    anLbl2.Text = _race.RaceType;
-                    dfLabel anLbl3 = (dfLabel)_racebtn.Find("lblTrackName");
-                    anLbl3.Text = _race.RaceLocation;
+                    dfLabel lblRaceType = (dfLabel)_racebtn.Find("lblRaceType");
+                    lblRaceType.Text = _race.RaceType;
+                    dfLabel lblTrackName = (dfLabel)_racebtn.Find("lblTrackName");
+                    lblTrackName.Text = _race.RaceLocation;
 
                     // Trophy and place are always hidden here; results are not shown in this list.
-                    dfSprite tr = (dfSprite)_racebtn.Find("imgTrophy");
-                    tr.IsVisible = false;
-                    dfLabel p = (dfLabel)_racebtn.Find("lblPlace");
-                    p.IsVisible = false;
+                    dfSprite imgTrophy = (dfSprite)_racebtn.Find("imgTrophy");
+                    imgTrophy.IsVisible = false;
+                    dfLabel lblPlace = (dfLabel)_racebtn.Find("lblPlace");
+                    lblPlace.IsVisible = false;
                 }
             }            
 

@@ -731,14 +731,14 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                         ShowMessageBox(messageam);
                     }
 
-                    dfPanel pnlam1 = (dfPanel)m_pnlAmateurPanel.Find("pnlLocked");
-                    pnlam1.IsVisible = false;
+                    dfPanel pnlAmLocked = (dfPanel)m_pnlAmateurPanel.Find("pnlLocked");
+                    pnlAmLocked.IsVisible = false;
 
-                    dfPanel pnlam2 = (dfPanel)m_pnlAmateurPanel.Find("pnlAmChampionship");
-                    dfPanel pnlam3 = (dfPanel)m_pnlAmateurPanel.Find("pnlAmSingle");
+                    dfPanel pnlAmChampionship = (dfPanel)m_pnlAmateurPanel.Find("pnlAmChampionship");
+                    dfPanel pnlAmSingle = (dfPanel)m_pnlAmateurPanel.Find("pnlAmSingle");
 
-                    pnlam2.IsVisible = true;
-                    pnlam3.IsVisible = true;
+                    pnlAmChampionship.IsVisible = true;
+                    pnlAmSingle.IsVisible = true;
 
                     break;
 
@@ -751,14 +751,14 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                         ShowMessageBox(messagepa);
                     }
 
-                    dfPanel pnlpro1 = (dfPanel)m_pnlProamPanel.Find("pnlLocked");
-                    pnlpro1.IsVisible = false;
+                    dfPanel pnlProAmLocked = (dfPanel)m_pnlProamPanel.Find("pnlLocked");
+                    pnlProAmLocked.IsVisible = false;
 
-                    dfPanel pnlpro2 = (dfPanel)m_pnlProamPanel.Find("pnlProAmChampionship");
-                    dfPanel pnlpro3 = (dfPanel)m_pnlProamPanel.Find("pnlProAmSingle");
+                    dfPanel pnlProAmChampionship = (dfPanel)m_pnlProamPanel.Find("pnlProAmChampionship");
+                    dfPanel pnlProAmSingle = (dfPanel)m_pnlProamPanel.Find("pnlProAmSingle");
 
-                    pnlpro2.IsVisible = true;
-                    pnlpro3.IsVisible = true;
+                    pnlProAmChampionship.IsVisible = true;
+                    pnlProAmSingle.IsVisible = true;
                     break;
 
                 case 3:
@@ -770,14 +770,14 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
                         ShowMessageBox(messagep);
                     }
 
-                    dfPanel pnlp11 = (dfPanel)m_pnlProPanel.Find("pnlLocked");
-                    pnlp11.IsVisible = false;
+                    dfPanel pnlProLocked = (dfPanel)m_pnlProPanel.Find("pnlLocked");
+                    pnlProLocked.IsVisible = false;
 
-                    dfPanel pnlp12 = (dfPanel)m_pnlProPanel.Find("pnlProChampionship");
-                    dfPanel pnlp13 = (dfPanel)m_pnlProPanel.Find("pnlProSingle");
+                    dfPanel pnlProChampionship = (dfPanel)m_pnlProPanel.Find("pnlProChampionship");
+                    dfPanel pnlProSingle = (dfPanel)m_pnlProPanel.Find("pnlProSingle");
 
-                    pnlp12.IsVisible = true;
-                    pnlp13.IsVisible = true;
+                    pnlProChampionship.IsVisible = true;
+                    pnlProSingle.IsVisible = true;
 
                     break;
 
@@ -2453,15 +2453,15 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
     {
         
 
-        RGKRaceProperties Component = control.GetComponent<RGKRaceProperties>();
+        RGKRaceProperties RaceProperty = control.GetComponent<RGKRaceProperties>();
 
-        ShowRaceTypeHelper(Component);
+        ShowRaceTypeHelper(RaceProperty);
 
         // Restricted races list only the required car and select it. Otherwise the previously
         // selected car stays active.
-        if (Component.RaceData.CarRest)
+        if (RaceProperty.RaceData.CarRest)
         {
-            PopulateCarList(true, Component.RaceData.RestCarID, 0);
+            PopulateCarList(true, RaceProperty.RaceData.RestCarID, 0);
             CarPanelSectedIndexChanged(control, 0);
         }
         else
@@ -2489,13 +2489,13 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         dfSprite imgMapFull = (dfSprite)m_pnlUpcoming.Find("imgUpcomingMapFull");
         dfSprite imgMapHalf = (dfSprite)m_pnlUpcoming.Find("imgUpcomingMapHalf");
 
-        lblRaceLaps.Text = Component.RaceData.RaceLaps.ToString();
-        lblTrackName.Text = Component.RaceData.RaceLocation;
-        lblRaceType.Text = Component.RaceData.RaceType;
-        imgMapFull.SpriteName = Component.RaceData.RaceMiniMap;
-        imgMapHalf.SpriteName = Component.RaceData.RaceMiniMap;
+        lblRaceLaps.Text = RaceProperty.RaceData.RaceLaps.ToString();
+        lblTrackName.Text = RaceProperty.RaceData.RaceLocation;
+        lblRaceType.Text = RaceProperty.RaceData.RaceType;
+        imgMapFull.SpriteName = RaceProperty.RaceData.RaceMiniMap;
+        imgMapHalf.SpriteName = RaceProperty.RaceData.RaceMiniMap;
 
-        if (Component.RaceData.RaceMiniMapIsHalf)
+        if (RaceProperty.RaceData.RaceMiniMapIsHalf)
         {
             imgMapFull.IsVisible = false;
             imgMapHalf.IsVisible = true;
@@ -2507,7 +2507,7 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
         }
             
             // The scene is loaded later by StartRace from this name.
-            m_LevelGoingToLoad = Component.RaceData.SceneFile;
+            m_LevelGoingToLoad = RaceProperty.RaceData.SceneFile;
 
    
 
@@ -2516,34 +2516,34 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
             RGKGameData.RuningRaceInfo = new RunningRaceData();
         }
 
-        RGKGameData.RuningRaceInfo.GUID = Component.RaceData.GUID;
-        RGKGameData.RuningRaceInfo.TrackData = Component.TrackData;
-        RGKGameData.RuningRaceInfo.RaceData = Component.RaceData;
-        RGKGameData.RuningRaceInfo.EventType = Component.TrackData.EventType;
-        RGKGameData.RuningRaceInfo.SeriesName = GetSeriesName(Component.TrackData.SeriesID);
-        RGKGameData.RuningRaceInfo.SeriesID = Component.TrackData.SeriesID;
-        RGKGameData.RuningRaceInfo.RaceTypeEnum = (RaceTypeEnum)Enum.Parse(typeof(RaceTypeEnum), Component.RaceData.RaceTypeEnum);
+        RGKGameData.RuningRaceInfo.GUID = RaceProperty.RaceData.GUID;
+        RGKGameData.RuningRaceInfo.TrackData = RaceProperty.TrackData;
+        RGKGameData.RuningRaceInfo.RaceData = RaceProperty.RaceData;
+        RGKGameData.RuningRaceInfo.EventType = RaceProperty.TrackData.EventType;
+        RGKGameData.RuningRaceInfo.SeriesName = GetSeriesName(RaceProperty.TrackData.SeriesID);
+        RGKGameData.RuningRaceInfo.SeriesID = RaceProperty.TrackData.SeriesID;
+        RGKGameData.RuningRaceInfo.RaceTypeEnum = (RaceTypeEnum)Enum.Parse(typeof(RaceTypeEnum), RaceProperty.RaceData.RaceTypeEnum);
         // The speed-trap mode is parsed only when the race data provides one.
-        if (Component.RaceData.RaceSpeedTrapEnum != null)
+        if (RaceProperty.RaceData.RaceSpeedTrapEnum != null)
         {
-            RGKGameData.RuningRaceInfo.SpeedTrapMode = (eSpeedTrapMode)Enum.Parse(typeof(eSpeedTrapMode), Component.RaceData.RaceSpeedTrapEnum);
+            RGKGameData.RuningRaceInfo.SpeedTrapMode = (eSpeedTrapMode)Enum.Parse(typeof(eSpeedTrapMode), RaceProperty.RaceData.RaceSpeedTrapEnum);
         }            
-        RGKGameData.RuningRaceInfo.RaceLaps = Component.RaceData.RaceLaps;
-        RGKGameData.RuningRaceInfo.AI = Component.RaceData.AI;
-        RGKGameData.RuningRaceInfo.AICars = Component.RaceData.AICar;
-        RGKGameData.RuningRaceInfo.TotalRacers = Component.RaceData.TotalRacers;
-        RGKGameData.RuningRaceInfo.ScenePrefab = Component.RaceData.ScenePrefab;
-        RGKGameData.RuningRaceInfo.RaceGoal = Component.RaceData.RaceGoal;
-        RGKGameData.RuningRaceInfo.RaceMiniMap = Component.RaceData.RaceMiniMap;
-        RGKGameData.RuningRaceInfo.RaceMiniMapIsHalf = Component.RaceData.RaceMiniMapIsHalf;
-        RGKGameData.RuningRaceInfo.RaceLocation = Component.RaceData.RaceLocation;
-        RGKGameData.RuningRaceInfo.RaceType = Component.RaceData.RaceType;
-        RGKGameData.RuningRaceInfo.RaceChallange = Component.TrackData.ChallangeTitle;
-        RGKGameData.RuningRaceInfo.CatchupEnabled = Component.RaceData.CatchupEnabled;
-        RGKGameData.RuningRaceInfo.CatchupIn = Component.RaceData.CatchupIn;
-        RGKGameData.RuningRaceInfo.CatchupOut = Component.RaceData.CatchupOut;
-        RGKGameData.RuningRaceInfo.CatchupDrop = Component.RaceData.CatchupDrop;
-        RGKGameData.RuningRaceInfo.Rewards = Component.RaceData.Rewards;
+        RGKGameData.RuningRaceInfo.RaceLaps = RaceProperty.RaceData.RaceLaps;
+        RGKGameData.RuningRaceInfo.AI = RaceProperty.RaceData.AI;
+        RGKGameData.RuningRaceInfo.AICars = RaceProperty.RaceData.AICar;
+        RGKGameData.RuningRaceInfo.TotalRacers = RaceProperty.RaceData.TotalRacers;
+        RGKGameData.RuningRaceInfo.ScenePrefab = RaceProperty.RaceData.ScenePrefab;
+        RGKGameData.RuningRaceInfo.RaceGoal = RaceProperty.RaceData.RaceGoal;
+        RGKGameData.RuningRaceInfo.RaceMiniMap = RaceProperty.RaceData.RaceMiniMap;
+        RGKGameData.RuningRaceInfo.RaceMiniMapIsHalf = RaceProperty.RaceData.RaceMiniMapIsHalf;
+        RGKGameData.RuningRaceInfo.RaceLocation = RaceProperty.RaceData.RaceLocation;
+        RGKGameData.RuningRaceInfo.RaceType = RaceProperty.RaceData.RaceType;
+        RGKGameData.RuningRaceInfo.RaceChallange = RaceProperty.TrackData.ChallangeTitle;
+        RGKGameData.RuningRaceInfo.CatchupEnabled = RaceProperty.RaceData.CatchupEnabled;
+        RGKGameData.RuningRaceInfo.CatchupIn = RaceProperty.RaceData.CatchupIn;
+        RGKGameData.RuningRaceInfo.CatchupOut = RaceProperty.RaceData.CatchupOut;
+        RGKGameData.RuningRaceInfo.CatchupDrop = RaceProperty.RaceData.CatchupDrop;
+        RGKGameData.RuningRaceInfo.Rewards = RaceProperty.RaceData.Rewards;
     }
     public string GetSeriesName(int SeriesID)
     {

@@ -152,13 +152,13 @@ public class RGKMiniMapBounds : MonoBehaviour
 			3, 7, 2
 		};
 		
-		// The array holds vertex positions, and the UVs are their world x/z.
-		Vector3[] normals = mesh.vertices;
+		// The UVs are the vertices' world x/z.
+		Vector3[] vertices = mesh.vertices;
 		
-		Vector2[] uv = new Vector2[normals.Length];
+		Vector2[] uv = new Vector2[vertices.Length];
 		for(int i = 0; i < uv.Length; i++)
 		{
-		  uv[i] = new Vector2(normals[i].x, normals[i].z);
+		  uv[i] = new Vector2(vertices[i].x, vertices[i].z);
 		}
 		mesh.uv = uv;
  
