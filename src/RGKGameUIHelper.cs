@@ -2016,9 +2016,8 @@ public class RGKGameUIHelper : RGKGameUISettingsBase
 
         if (LastMessage != null)
         {
-                // ID 1 matches eSystemMessages.Welcome. Confirming the welcome message opens the
-                // first-car purchase screen.
-                if (LastMessage.ID == 1)
+                // Confirming the welcome message opens the first-car purchase screen.
+                if (LastMessage.ID == (int)eSystemMessages.Welcome)
                 {
                     btnPurchaseFirstCarClick(null, null);
                 }
