@@ -7,7 +7,7 @@ using RacingGameKit.TouchDrive;
 using ZenmerexGames;
 
 /// -------------------------------------------------------------------------------------
-/// RGKDaiconUIPauseMenu.cs
+/// RGKDaikonUIPauseMenu.cs
 /// Daikon version for the pause menu
 /// -------------------------------------------------------------------------------------
 public class RGKDaikonUIPauseMenu : RGKGameUISettingsBase
